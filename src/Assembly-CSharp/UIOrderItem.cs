@@ -488,6 +488,7 @@ public class UIOrderItem : MonoBehaviour
     {
         switch (type)
         {
+            case DataType.Products:
             case DataType.Everything:
                 InitUI();
                 break;

@@ -891,7 +891,7 @@ public class UserDataObj
         _jsonData = data;
     }
     
-    public int GetInt( string key, int defaultValue )
+    public int GetInt( string key, int defaultValue = 0 )
     {
         if( _jsonData.Keys.Contains( key ) )
         {

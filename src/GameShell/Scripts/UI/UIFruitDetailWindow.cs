@@ -1,4 +1,3 @@
-using ZalvaLor.Common;
 using ZalvaLor.UI;
 using System.Collections.Generic;
 using UnityEngine;

@@ -60,6 +60,7 @@ public class UIGuideNormal : MonoBehaviour
         {
             _DesBg.GetComponent<Image>().color = new Color(1, 1, 1, 0);
             _DesBg.localScale = new Vector3(0, 0, 1);
+            _mySequence = DOTween.Sequence();
             _mySequence.Append(_DesBg.DOScale(new Vector3(1, 1), 0.35f).SetEase(Ease.InOutQuart).SetAutoKill(true).SetUpdate(true)).OnComplete(cm).Append(_DesBg.GetComponent<Image>().DOFade(1, 0.35f).SetEase(Ease.InOutQuart).SetAutoKill(true).SetUpdate(true)); ;
             StartCoroutine(PlayDesTxtCo());
         })).Play();
@@ -97,6 +98,7 @@ public class UIGuideNormal : MonoBehaviour
         transform.Find("Panel/Bg/TapTo").gameObject.SetActive(true);
         _DesBg.GetComponent<Image>().color = new Color(1, 1, 1, 0);
         _DesBg.localScale = new Vector3(0, 0, 1);
+        _mySequence = DOTween.Sequence();
         _mySequence.Append(_DesBg.DOScale(new Vector3(1, 1), 0.35f).SetEase(Ease.InOutQuart).SetAutoKill(true).SetUpdate(true)).Append(_DesBg.GetComponent<Image>().DOFade(1, 0.35f).SetEase(Ease.InOutQuart).SetAutoKill(true).SetUpdate(true));
     }
     private IEnumerator PlayDesTxtCo()

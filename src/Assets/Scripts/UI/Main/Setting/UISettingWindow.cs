@@ -17,6 +17,7 @@ public class UISettingWindow: MUJIUIPage {
             ClosePage<UISettingWindow>();
         });
 		transform.Find ("Bg/ShareBtn").GetComponent<Button> ().onClick.AddListener(() => { //分享
+            MUJIUIPage.ShowPage<UIShareWindow>();
         });
 
 		transform.Find ("Bg/RateBtn").GetComponent<Button> ().onClick.AddListener(() => { //RATE US
