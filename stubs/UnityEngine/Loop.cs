@@ -70,6 +70,9 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(Object obj, double due)> pendingDestroys = new List<(Object, double)>();
 
+        /// <summary>The scene's root objects, in order (a snapshot).</summary>
+        public static IReadOnlyList<GameObject> Roots => Scene.roots.ToArray();
+
         /// <summary>DOTween's tweens advance here, once a frame, after the coroutines.</summary>
         public static event Action<float> Tweens;
 

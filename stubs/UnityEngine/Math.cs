@@ -88,6 +88,7 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
     }
 
     public static class Random

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+//分享图中的一个物体，PosX 用来排序（ShareManage）
+public class ShareFrame : MonoBehaviour
+{
+    public float PosX;
+}
