@@ -66,7 +66,7 @@ namespace UnityEngine
 
         /// <summary>Unity's serialization rule: public or [SerializeField] instance fields, not readonly, not [NonSerialized].</summary>
         internal static bool Serialized(FieldInfo f)
-            => !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+            => !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {

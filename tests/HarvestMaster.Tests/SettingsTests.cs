@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingsTests
+{
+    static AudioSource Music
+    {
+        get { return GameObject.Find("SoundManage").GetComponent<AudioSource>(); }
+    }
+
+    [Fact]
+    public void MainWindowStartsTheBackgroundMusic()
+    {
+        Game.StartAfterGuide();
+        Assert.True(Music.isPlaying);
+        Assert.Equal(1, Music.playCount);
+    }
+
+    [Fact]
+    public void TogglesSetTheVolumesAndStayAfterARestart()
+    {
+        Game.StartAfterGuide();
+        Game.Run("tap UIMainWindow/SettingBtn", "tap UISettingWindow/Bg/SoundToggle", "tap UISettingWindow/Bg/MusicToggle");
+        Assert.Equal(0, Game.Data.SoundVolume);
+        Assert.Equal(0, Game.Data.MusicVolume);
+        Assert.Equal(0f, Music.volume);
+
+        Game.Restart();
+        string shown = Game.Run("tap UIMainWindow/SettingBtn", "show UISettingWindow/Bg");
+        Assert.Contains("SoundToggle [off]", shown);
+        Assert.Contains("MusicToggle [off]", shown);
+
+        Game.Run("tap UISettingWindow/Bg/MusicToggle");
+        Assert.Equal(1, Game.Data.MusicVolume);
+        Assert.Equal(1f, Music.volume);
+        Assert.Equal(0, Game.Data.SoundVolume);
+    }
+
+    [Fact]
+    public void RateCallsTheStore()
+    {
+        Game.StartAfterGuide();
+        TextWriter error = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
+        try
+        {
+            Game.Run("tap UIMainWindow/SettingBtn", "tap UISettingWindow/Bg/RateBtn");
+        }
+        finally
+        {
+            Console.SetError(error);
+        }
+        Assert.Contains("GameSdkManage.RateUsOnGP(SettingRateUs)", log.ToString());
+    }
+
+    [Fact]
+    public void ShareShowsThePictureOfTheFarm()
+    {
+        Game.StartAfterGuide();
+        Game.Run("tap UIMainWindow/SettingBtn", "tap UISettingWindow/Bg/ShareBtn", "wait 0.2");
+
+        Sprite picture = Game.Find("UIShareWindow/Bg/ShareImg").GetComponent<Image>().sprite;
+        Assert.NotNull(picture);
+        int columns = Singleton<LandData>.Instance.OwnedLandList.Keys.Select(key => key / 7).Distinct().Count();
+        Assert.Equal(400 + 150 * columns + 400, picture.rect.width);
+        Assert.Equal(189, GameObject.Find("ShareManage/LandPanel").transform.childCount);
+        Assert.Equal(Game.Data.UserFruitOBJList.Count + Game.Data.UserFactoryOBJList.Count,
+            GameObject.Find("ShareManage/FruitPanel").transform.childCount);
+    }
+}
