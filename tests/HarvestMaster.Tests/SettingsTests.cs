@@ -62,14 +62,14 @@ public class SettingsTests
     public void ShareShowsThePictureOfTheFarm()
     {
         Game.StartAfterGuide();
-        Game.Run("tap UIMainWindow/SettingBtn", "tap UISettingWindow/Bg/ShareBtn", "wait 0.2");
+        Game.Run("tap UIMainWindow/FruitScrollView/Content/FruitMaker0", "tap UIMainWindow/SettingBtn", "tap UISettingWindow/Bg/ShareBtn", "wait 0.2");
 
         Sprite picture = Game.Find("UIShareWindow/Bg/ShareImg").GetComponent<Image>().sprite;
         Assert.NotNull(picture);
         int columns = Singleton<LandData>.Instance.OwnedLandList.Keys.Select(key => key / 7).Distinct().Count();
         Assert.Equal(400 + 150 * columns + 400, picture.rect.width);
         Assert.Equal(189, GameObject.Find("ShareManage/LandPanel").transform.childCount);
-        Assert.Equal(Game.Data.UserFruitOBJList.Count + Game.Data.UserFactoryOBJList.Count,
-            GameObject.Find("ShareManage/FruitPanel").transform.childCount);
+        Assert.Single(Game.Data.UserFruitOBJList);
+        Assert.Equal(1, GameObject.Find("ShareManage/FruitPanel").transform.childCount);
     }
 }
