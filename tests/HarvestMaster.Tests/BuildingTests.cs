@@ -5,7 +5,7 @@ using Xunit;
 public class BuildingTests
 {
     const string Items = "UIBuildingWindow/MainPanel/";
-    const string Coop = "FruitView/FactoryOBJ(Clone)";
+    const string Factory = "FruitView/FactoryOBJ(Clone)";
     const string Flowers = "FruitView/OrnamentOBJ(Clone)";
     const string Lands = "UIMainWindow/MainView/Viewport/Content/LandView/";
     const string Product = "UIProcessingFactoryWindow/bgFactory/ScrollView/Viewport/Content/FactoryItem0/UnlockPanel/";
@@ -15,17 +15,17 @@ public class BuildingTests
         return "tap " + Items + item + "/Bg/UnlockPanel/BuildBtn";
     }
 
-    // Grade 3 (two TestSaveBtn taps, +2000 diamonds), then the window's factories and ranches.
+    // Grade 3 and +2000 diamonds
     static void Grade3()
     {
         Game.Run("tap UIMainWindow/TestSaveBtn", "tap UIMainWindow/TestSaveBtn");
     }
 
-    // A chicken coop bought from the window and finished now for diamonds.
+    // A chicken coop bought and finished now for diamonds
     static void BuildCoop(string which = "")
     {
         Game.Run("tap UIMainWindow/FactoryBtn", Build("BreedView/Viewport/Content/BreedItem0"),
-            "tap " + Coop + which, "tap UIBuildingFactoryWindow/bgFactory/Bg/FastByDiamondBtn", "tap UIProcessingFactoryWindow/CloseBtn");
+            "tap " + Factory + which, "tap UIBuildingFactoryWindow/bgFactory/Bg/FastByDiamondBtn", "tap UIProcessingFactoryWindow/CloseBtn");
     }
 
     [Fact]
@@ -46,21 +46,22 @@ public class BuildingTests
     public void FactoryIsBoughtBuildsAndIsFinishedWithDiamonds()
     {
         Game.StartAfterGuide();
-        Game.Run("tap UIMainWindow/TestSaveBtn", "tap UIMainWindow/TestSaveBtn", "tap UIMainWindow/TestSaveBtn",
-            "tap UIMainWindow/TestSaveBtn", "tap UIMainWindow/TestSaveBtn");
+        Grade3();
+        Grade3();
+        Game.Run("tap UIMainWindow/TestSaveBtn");
         Game.Data.AddCoin(600 - 124);
         Game.Run("tap UIMainWindow/FactoryBtn", Build("StoreView/Viewport/Content/StoreItem0"), "wait 0.1");
         Assert.Equal("0", Game.Text("UIMainWindow/CoinPanel/CoinTxt"));
-        Assert.Equal("01:30", Game.Text(Coop + "/BuildTxt"));
-        Assert.Equal(new[] { 86, 87, 93, 94 }, Singleton<LandData>.Instance.GetBelongLandsComplex(Game.Find(Coop).GetComponent<FactoryOBJ>()).Select(l => l.key));
+        Assert.Equal("01:30", Game.Text(Factory + "/BuildTxt"));
+        Assert.Equal(new[] { 86, 87, 93, 94 }, Singleton<LandData>.Instance.GetBelongLandsComplex(Game.Find(Factory).GetComponent<FactoryOBJ>()).Select(l => l.key));
 
-        Game.Run("tap " + Coop);
+        Game.Run("tap " + Factory);
         Assert.Equal("Juice Factory", Game.Text("UIBuildingFactoryWindow/FactoryNameTitle"));
         Assert.Equal("1", Game.Text("UIBuildingFactoryWindow/bgFactory/Bg/FastByDiamondBtn/DiamondCountTxt"));
         Assert.False(Game.Find("UIBuildingFactoryWindow/bgFactory/Bg/FastByVidBtn").GetComponent<Button>().interactable);
         Game.Run("tap UIBuildingFactoryWindow/bgFactory/Bg/FastByDiamondBtn");
         Assert.Equal(5009, Game.Data.UserDiamond);
-        Assert.False(Game.Exists(Coop + "/BuildTxt"));
+        Assert.False(Game.Exists(Factory + "/BuildTxt"));
         Assert.Equal("Apple Juice", Game.Text(Product + "NameTxt"));
         Assert.True(Game.Data.UserFactoryOBJList.Values.Single().GetBool("isBuildFinished", false));
     }
@@ -73,18 +74,18 @@ public class BuildingTests
         Game.Data.AddCoin(76);
         Game.Data.AddFruitProduct("CORN", 3);
         BuildCoop();
-        Game.Run("tap " + Coop);
+        Game.Run("tap " + Factory);
         Assert.Equal("3/2", Game.Text(Product + "ProductShowPanel/StuffCount1"));
         Game.Run("tap " + Product + "ProductShowPanel/ProduceBtn");
         Assert.Equal(1, Game.Data.GetFruitProduct("CORN"));
-        Assert.Equal("00:20", Game.Text(Coop + "/ProductingPanel/TimeTxt"));
+        Assert.Equal("00:20", Game.Text(Factory + "/ProductingPanel/TimeTxt"));
         Game.Run("tap " + Product + "ProductingPanel/FastByDiamondBtn", "wait 0.1");
-        Assert.Equal("2", Game.Text(Coop + "/ShowProduct/AmountTxt"));
+        Assert.Equal("2", Game.Text(Factory + "/ShowProduct/AmountTxt"));
         Assert.Equal("1/2", Game.Text(Product + "ProductShowPanel/StuffCount1"));
 
         Game.Run("drag UIMainWindow/BasketBg/Basket " + Lands + "LandItem87");
         Assert.Equal(2, Game.Data.GetFruitProduct("EGG"));
-        Assert.False(Game.Exists(Coop + "/ShowProduct"));
+        Assert.False(Game.Exists(Factory + "/ShowProduct"));
     }
 
     [Fact]
@@ -96,16 +97,16 @@ public class BuildingTests
         Game.Run("tap " + Lands + "LandItem107", "tap UIBuyLandWindow/Bg/BuyBtn", "tap " + Lands + "LandItem108", "tap UIBuyLandWindow/Bg/BuyBtn");
         BuildCoop();
         BuildCoop("#1");
-        Game.Run("drag " + Coop + "#1 " + Lands + "LandItem87");
-        Assert.False(Game.Exists(Coop + "#1"));
-        Game.Run("tap " + Coop);
+        Game.Run("drag " + Factory + "#1 " + Lands + "LandItem87");
+        Assert.False(Game.Exists(Factory + "#1"));
+        Game.Run("tap " + Factory);
         Assert.Equal("Level 2", Game.Text("UIProcessingFactoryWindow/FactoryTitleLevel"));
 
         Game.Run("tap UIProcessingFactoryWindow/DeleteBtn");
         Assert.Equal("+ 200", Game.Text("UISellingWindow/Bg/OKBtn/CoinCountTxt"));
         Game.Run("tap UISellingWindow/Bg/OKBtn");
         Assert.Equal(200, Game.Data.UserCoin);
-        Assert.False(Game.Exists(Coop));
+        Assert.False(Game.Exists(Factory));
         Assert.Empty(Game.Data.UserFactoryOBJList);
     }
 
@@ -117,13 +118,13 @@ public class BuildingTests
         Game.Run("tap UIMainWindow/FactoryBtn", Build("BreedView/Viewport/Content/BreedItem0"));
         Assert.Equal("2", Game.Text("UIDiamondToCoinWindow/Bg/OKBtn/DiamondCountTxt"));
         Game.Run("tap UIDiamondToCoinWindow/CloseBtn");
-        Assert.False(Game.Exists(Coop));
+        Assert.False(Game.Exists(Factory));
 
-        Game.Run(Build("BreedView/Viewport/Content/BreedItem0"), "tap UIDiamondToCoinWindow/Bg/OKBtn", "tap " + Coop, "tap UIBuildingFactoryWindow/bgFactory/Bg/FastByDiamondBtn");
+        Game.Run(Build("BreedView/Viewport/Content/BreedItem0"), "tap UIDiamondToCoinWindow/Bg/OKBtn", "tap " + Factory, "tap UIBuildingFactoryWindow/bgFactory/Bg/FastByDiamondBtn");
         Assert.Equal(0, Game.Data.UserCoin);
         Assert.False(Game.Find(Product + "ProductShowPanel/ProduceBtn").GetComponent<Button>().interactable);
         Game.Run("tap " + Product + "ProductShowPanel/ProduceBtn");
-        Assert.Equal(string.Empty, Game.Find(Coop).GetComponent<FactoryOBJ>().ProductingName);
+        Assert.Equal(string.Empty, Game.Find(Factory).GetComponent<FactoryOBJ>().ProductingName);
 
         Game.Data.AddCoin(200);
         Game.Run("tap UIMainWindow/FactoryBtn", Build("BreedView/Viewport/Content/BreedItem0"));
@@ -164,12 +165,11 @@ public class BuildingTests
         Game.Data.AddFruitProduct("CORN", 2);
         Game.Run("tap UIMainWindow/FactoryBtn", Build("DecorateView/Viewport/Content/DecorateItem0"));
         BuildCoop();
-        Game.Run("tap " + Coop, "tap " + Product + "ProductShowPanel/ProduceBtn", "tap UIProcessingFactoryWindow/CloseBtn");
+        Game.Run("tap " + Factory, "tap " + Product + "ProductShowPanel/ProduceBtn", "tap UIProcessingFactoryWindow/CloseBtn", "wait 1.1");
 
         Game.Restart();
-        Game.Run("wait 1");
-        Assert.StartsWith("00:1", Game.Text(Coop + "/ProductingPanel/TimeTxt"));
-        Game.Run("tap " + Coop);
+        Assert.StartsWith("00:1", Game.Text(Factory + "/ProductingPanel/TimeTxt"));
+        Game.Run("tap " + Factory);
         Assert.True(Game.Exists(Product + "ProductingPanel"));
         Game.Run("tap UIProcessingFactoryWindow/CloseBtn", "tap " + Flowers);
         Assert.Equal("Flowers", Game.Text("UIOrnamentWindow/OrnamentDetail/OrnamentTitle"));

@@ -66,11 +66,11 @@ public class FruitTests
         Game.StartAfterGuide();
         Game.Run(Maker, "tap " + Fruits + "FruitOBJ(Clone)");
         Assert.Equal("1", Game.Text(Detail + "BuildingPanel/FastByDiamondBtn/DiamondCountTxt"));
-        Assert.False(Game.Exists(Detail + "ProductPanel/FruitBar/Viewport/Content/FruitBarItem0/Lock"));
-        Assert.True(Game.Exists(Detail + "ProductPanel/FruitBar/Viewport/Content/FruitBarItem1/Lock"));
 
         Game.Run("tap " + Detail + "BuildingPanel/FastByDiamondBtn");
         Assert.Equal("0/3", Game.Text(Detail + "ProductPanel/ProduceTxt"));
+        Assert.False(Game.Exists(Detail + "ProductPanel/FruitBar/Viewport/Content/FruitBarItem0/Lock"));
+        Assert.True(Game.Exists(Detail + "ProductPanel/FruitBar/Viewport/Content/FruitBarItem1/Lock"));
         Game.Run("tap " + Detail + "ProductPanel/FastByDiamondBtn");
         Assert.Equal("3/3", Game.Text(Detail + "ProductPanel/ProduceTxt"));
         Assert.Equal("8", Game.Text("UIMainWindow/DiamondPanel/DiamondTxt"));

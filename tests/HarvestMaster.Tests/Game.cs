@@ -11,7 +11,7 @@ public static class Game
 {
     static Game()
     {
-        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "HarvestMasterTests-PlayerPrefs.json"));
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "HarvestMasterTests-PlayerPrefs-" + Environment.ProcessId + ".json"));
     }
 
     // A new player: the save wiped, the guide from its first step.

@@ -88,8 +88,8 @@ public class ShopTests
         Game.Run("tap UIMainWindow/CoinPanel/Btn_addCoin", "tap " + Props + "item2/Button_P2", "tap UIMainWindow/Test2Btn");
         Assert.False(On(Props + "item2/Button_P2"));
         Assert.False(On(Props + "item3/Button_P3"));
-        Game.Data.DoubleRewardDeadline = TimeHelper.GetTotalSecond() + 1;
-        Game.Run("wait 1.6");
+        Game.Data.DoubleRewardDeadline = TimeHelper.GetTotalSecond();
+        Game.Run("wait 1.2");
         Assert.True(Game.Exists("UIMainWindow/BasketBg/DoubleRewardBtn/NotDouble"));
         Assert.True(On(Props + "item2/Button_P2"));
         Assert.False(Game.Data.DoubleReward);
