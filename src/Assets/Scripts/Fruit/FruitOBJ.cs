@@ -71,32 +71,6 @@ public class FruitOBJ : FruitFrame
         _parent = transform.parent;
     }
 
-    private void Update()
-    {
-        if (_isDraging)
-        {
-            var coord = Camera.main.WorldToScreenPoint(transform.position);
-            if ((coord.x / Screen.width) < 0.15f)
-            {
-                var m = Singleton<GameManage>.Instance.GetUIWindow<UIMainWindow>();
-                if (m.MainView.normalizedPosition.x - 0.01f >= 0)
-                {
-                    m.MainView.normalizedPosition = new Vector2(m.MainView.normalizedPosition.x - 0.01f,
-                        m.MainView.normalizedPosition.y);
-                }
-            }
-            else if ((coord.x / Screen.width) > 0.85f)
-            {
-                var m = Singleton<GameManage>.Instance.GetUIWindow<UIMainWindow>();
-                if (m.MainView.normalizedPosition.x + 0.01f <= 1f)
-                {
-                    m.MainView.normalizedPosition = new Vector2(m.MainView.normalizedPosition.x + 0.01f,
-                        m.MainView.normalizedPosition.y);
-                }
-            }
-        }
-    }
-
     public override void InitData()
     {
         _fruitID = Singleton<GameManage>.Instance.newFruitID();
