@@ -122,25 +122,16 @@ public class LandData : Singleton<LandData>
     //物体所在的地块（物体还没创建时按存档中的id找）
     public List<LandFrame> GetBelongLandsComplex(int fid)
     {
-        List<LandFrame> lands = new List<LandFrame>();
-        List<int> keyList = new List<int>(_ownedLandList.Keys);
-        keyList.Sort();
-        for (int i = 0; i < keyList.Count; i++)
-        {
-            LandFrame frame = _ownedLandList[keyList[i]];
-            if ((frame.CurrentFrame != null && frame.CurrentFrame.FruitID == fid) || (frame.CurrentFrame == null && frame.SavedFrameID == fid))
-            {
-                lands.Add(frame);
-            }
-        }
-        if (lands.Count == 0)
-        {
-            return null;
-        }
-        return lands;
+        return getBelongLands(frame => (frame.CurrentFrame != null && frame.CurrentFrame.FruitID == fid) || (frame.CurrentFrame == null && frame.SavedFrameID == fid));
     }
 
     public List<LandFrame> GetBelongLandsComplex(FruitFrame fruitFrame)
+    {
+        return getBelongLands(frame => frame.CurrentFrame == fruitFrame);
+    }
+
+    //按key顺序找出符合条件的已拥有地块，没有时返回null
+    private List<LandFrame> getBelongLands(System.Predicate<LandFrame> belongs)
     {
         List<LandFrame> lands = new List<LandFrame>();
         List<int> keyList = new List<int>(_ownedLandList.Keys);
@@ -148,7 +139,7 @@ public class LandData : Singleton<LandData>
         for (int i = 0; i < keyList.Count; i++)
         {
             LandFrame frame = _ownedLandList[keyList[i]];
-            if (frame.CurrentFrame == fruitFrame)
+            if (belongs(frame))
             {
                 lands.Add(frame);
             }
