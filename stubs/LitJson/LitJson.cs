@@ -91,7 +91,6 @@ namespace LitJson
             Kind.String => (string)_value,
             Kind.Double => ((double)_value).ToString(CultureInfo.InvariantCulture),
             Kind.Int or Kind.Long or Kind.Boolean => _value.ToString(),
-            Kind.Array or Kind.Object => JsonMapper.ToJson(this), // so a nested list can be parsed again (GameBaseData.CreateOrder)
             _ => string.Empty,
         };
 

@@ -53,11 +53,13 @@ public class FruitTests
         Game.Run(Maker, Maker);
         GrowNow("FruitOBJ(Clone)#0");
         GrowNow("FruitOBJ(Clone)#1");
-        Game.Run("drag " + Fruits + "FruitOBJ(Clone)#0 " + Fruits + "FruitOBJ(Clone)#1", "wait 0.1");
+        Game.Run("wait 2.2", "drag " + Fruits + "FruitOBJ(Clone)#0 " + Fruits + "FruitOBJ(Clone)#1", "wait 0.1");
         Assert.False(Game.Exists(Fruits + "FruitOBJ(Clone)#1"));
         Assert.Equal(2, Game.Find(Fruits + "FruitOBJ(Clone)").GetComponent<FruitOBJ>().Level);
         Assert.Equal("Lv. 2 Wheat", Game.Text("UIFruitDiscoveryWindow/FruitDetail/Bg/DesTxt"));
         Assert.Contains("\"WHEAT_P_2\":\"true\"", PlayerPrefs.GetString("userAchievementData"));
+        Game.Restart();
+        Assert.Equal(2, Game.Data.GetFruitProduct("WHEAT"));
     }
 
     [Fact]
@@ -74,8 +76,11 @@ public class FruitTests
         Game.Run("tap " + Detail + "ProductPanel/FastByDiamondBtn");
         Assert.Equal("3/3", Game.Text(Detail + "ProductPanel/ProduceTxt"));
         Assert.Equal("8", Game.Text("UIMainWindow/DiamondPanel/DiamondTxt"));
+        Game.Run("tap " + Detail + "ProductPanel/HarvestBtn");
+        Game.Restart();
+        Assert.Equal(3, Game.Data.GetFruitProduct("WHEAT"));
 
-        Game.Run("tap UIFruitDetailWindow/DeleteBtn");
+        Game.Run("tap " + Fruits + "FruitOBJ(Clone)", "tap UIFruitDetailWindow/DeleteBtn");
         Assert.Equal("+ 5", Game.Text("UISellingWindow/Bg/OKBtn/CoinCountTxt"));
         Game.Run("tap UISellingWindow/Bg/OKBtn");
         Assert.Equal(119, Game.Data.UserCoin);

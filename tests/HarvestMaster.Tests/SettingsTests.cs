@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,6 +11,11 @@ public class SettingsTests
     static AudioSource Music
     {
         get { return GameObject.Find("SoundManage").GetComponent<AudioSource>(); }
+    }
+
+    static float EffectsVolume
+    {
+        get { return (float)typeof(SoundManage).GetField("_soundVolume", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Singleton<SoundManage>.Instance); }
     }
 
     [Fact]
@@ -30,6 +36,8 @@ public class SettingsTests
         Assert.Equal(0f, Music.volume);
 
         Game.Restart();
+        Assert.Equal(0f, Music.volume);
+        Assert.Equal(0f, EffectsVolume);
         string shown = Game.Run("tap UIMainWindow/SettingBtn", "show UISettingWindow/Bg");
         Assert.Contains("SoundToggle [off]", shown);
         Assert.Contains("MusicToggle [off]", shown);
@@ -38,6 +46,9 @@ public class SettingsTests
         Assert.Equal(1, Game.Data.MusicVolume);
         Assert.Equal(1f, Music.volume);
         Assert.Equal(0, Game.Data.SoundVolume);
+        Game.Restart();
+        Assert.Equal(1f, Music.volume);
+        Assert.Equal(0f, EffectsVolume);
     }
 
     [Fact]
@@ -71,5 +82,12 @@ public class SettingsTests
         Assert.Equal(189, GameObject.Find("ShareManage/LandPanel").transform.childCount);
         Assert.Single(Game.Data.UserFruitOBJList);
         Assert.Equal(1, GameObject.Find("ShareManage/FruitPanel").transform.childCount);
+
+        Game.Run("tap UIShareWindow/Bg/CloseBtn", "tap UISettingWindow/CloseBtn", "drag FruitOBJ(Clone) LandItem100",
+            "tap UIMainWindow/FruitScrollView/Content/FruitMaker0", "tap UIMainWindow/SettingBtn", "tap UISettingWindow/Bg/ShareBtn", "wait 0.2");
+        Transform lands = GameObject.Find("ShareManage/LandPanel").transform;
+        Assert.Equal(189, lands.childCount);
+        Vector3[] drawn = GameObject.Find("ShareManage/FruitPanel").transform.Cast<Transform>().Select(t => t.localPosition).OrderBy(p => p.x).ToArray();
+        Assert.Equal(new[] { lands.GetChild(86).localPosition, lands.GetChild(100).localPosition }, drawn);
     }
 }

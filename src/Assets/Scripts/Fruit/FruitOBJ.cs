@@ -87,7 +87,6 @@ public class FruitOBJ : FruitFrame
         _buildFinishTime = data.GetInt("buildFinishedTime", 0);
         _isBuildFinished = data.GetBool("isBuildFinished", true);
         _productionFinishTime = data.GetInt("productionFinishTime", 0);
-        _currentLevel = data.GetInt("level", _currentLevel);
         readBaseData();
         setFruitImage();
         refleshTime();
@@ -277,6 +276,7 @@ public class FruitOBJ : FruitFrame
             factit = 1;
         }
         Singleton<GameData>.Instance.AddFruitProduct(_productName, _curFruitAmount * factit);
+        Singleton<GameData>.Instance.SaveFruitProduct();
         var total = _curFruitAmount;
         _curFruitAmount = 0;
         StartCoroutine(rewardAnima(total));

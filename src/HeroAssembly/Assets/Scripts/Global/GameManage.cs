@@ -51,6 +51,8 @@ public class GameManage : Singleton<GameManage>
         MUJIUIBind.Bind();
         GameBaseData.initBaseDate();
         Singleton<GameData>.Instance.initData();
+        Singleton<SoundManage>.Instance.UpdateBGMusicVolume(Singleton<GameData>.Instance.MusicVolume);
+        Singleton<SoundManage>.Instance.UpdateSoundVolume(Singleton<GameData>.Instance.SoundVolume);
         Singleton<GameData>.Instance.OnGameDataChange += onGameDataChange;
         MUJIUIPage.ShowPage<UIMainWindow>();
         StartCoroutine(doubleProcess());
@@ -96,24 +98,23 @@ public class GameManage : Singleton<GameManage>
 
     public GameObject NewFruitOBJ(string name, int level, int occ)
     {
-        return newFrameOBJ("Prefabs/FruitOBJ", name, level, occ, "Products/" + name + "_" + level);
+        return newFrameOBJ("Prefabs/FruitOBJ", name, level, occ);
     }
 
     public GameObject NewFactoryOBJ(string name, int level, int occ)
     {
-        return newFrameOBJ("Prefabs/FactoryOBJ", name, level, occ, "Products/" + name + "_" + level);
+        return newFrameOBJ("Prefabs/FactoryOBJ", name, level, occ);
     }
 
     public GameObject NewOrnamentOBJ(string name, int occ)
     {
-        return newFrameOBJ("Prefabs/OrnamentOBJ", name, 1, occ, "Products/" + name);
+        return newFrameOBJ("Prefabs/OrnamentOBJ", name, 1, occ);
     }
 
-    private GameObject newFrameOBJ(string prefabPath, string name, int level, int occ, string spritePath)
+    private GameObject newFrameOBJ(string prefabPath, string name, int level, int occ)
     {
         GameObject obj = Object.Instantiate(Resources.Load<GameObject>(prefabPath));
         obj.GetComponent<FruitFrame>().SetNameAndLevel(name, level, occ);
-        obj.GetComponent<Image>().sprite = LoadSpriteByPrefabs(spritePath);
         return obj;
     }
 

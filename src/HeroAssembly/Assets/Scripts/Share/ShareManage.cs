@@ -35,6 +35,10 @@ public class ShareManage : Singleton<ShareManage>
 
     public void CreateShareImage(Action<Sprite> callback)
     {
+        foreach (Transform child in transform.Find("LandPanel")) Destroy(child.gameObject);
+        foreach (Transform child in transform.Find("FruitPanel")) Destroy(child.gameObject);
+        _ShareList.Clear();
+        _hhList.Clear();
         Dictionary<int, UserDataObj> ULands = Singleton<GameData>.Instance.LoadUserLandData();
 
         int key = 0;
