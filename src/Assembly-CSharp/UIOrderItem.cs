@@ -185,6 +185,11 @@ public class UIOrderItem : MonoBehaviour
         Singleton<GameData>.Instance.OnGameDataChange += onGameDataChange;
     }
 
+    private void OnDestroy()
+    {
+        Singleton<GameData>.Instance.OnGameDataChange -= onGameDataChange;
+    }
+
     private void Update()
     {
     }

@@ -97,13 +97,14 @@ namespace UnityEngine.EventSystems
             ExecuteHierarchy<IPointerClickHandler>(target, h => h.OnPointerClick(data));
         }
 
-        /// <summary>A drag of dragged through each point object in turn: begin drag, drag at each point and end drag
+        /// <summary>A drag of dragged through each point object in turn: pointer down, begin drag, drag at each point and end drag
         /// to the first object from dragged upward that handles dragging, then drop to the object under the last point.</summary>
         public static void Drag(GameObject dragged, IList<GameObject> points)
         {
             var data = new PointerEventData(current);
             MovePointer(dragged, data);
             Input.SetMouseButton(0, true);
+            data.pointerPress = ExecuteHierarchy<IPointerDownHandler>(dragged, h => h.OnPointerDown(data));
             var handler = FindHandler<IDragHandler>(dragged);
             data.pointerDrag = handler;
             Execute<IBeginDragHandler>(handler, h => h.OnBeginDrag(data));

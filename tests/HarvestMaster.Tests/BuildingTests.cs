@@ -130,6 +130,29 @@ public class BuildingTests
         Game.Run("tap UIMainWindow/FactoryBtn", Build("BreedView/Viewport/Content/BreedItem0"));
         Assert.Equal(GameBaseData.GetStringByKey("buildingNoEmpty"), Game.Text("UINoticeWindow/Bg/InfoTxt"));
         Assert.Equal(200, Game.Data.UserCoin);
+        // no four free lands together, but room for a one-land ornament
+        Game.Run(Build("DecorateView/Viewport/Content/DecorateItem0"));
+        Assert.Equal(150, Game.Data.UserCoin);
+        Assert.True(Game.Exists(Flowers));
+    }
+
+    [Fact]
+    public void ProducingShortOfTheSecondStuffTakesNoneOfTheFirst()
+    {
+        Game.StartAfterGuide();
+        Grade3();
+        Grade3();
+        Grade3();
+        Game.Run("tap UIMainWindow/TestSaveBtn");
+        Game.Data.AddCoin(900 - 124);
+        Game.Data.AddFruitProduct("WHEAT", 4);
+        Game.Data.AddFruitProduct("CORN", 1);
+        Game.Run("tap UIMainWindow/FactoryBtn", Build("StoreView/Viewport/Content/StoreItem1"), "tap " + Factory, "tap UIBuildingFactoryWindow/bgFactory/Bg/FastByDiamondBtn");
+        Assert.Equal("Bread", Game.Text(Product + "NameTxt"));
+        // a press that hardly moves reaches the button's touch callback even while it is greyed out
+        Game.Run("drag " + Product + "ProductShowPanel/ProduceBtn " + Product + "ProductShowPanel/ProduceBtn");
+        Assert.Equal(4, Game.Data.GetFruitProduct("WHEAT"));
+        Assert.Equal(string.Empty, Game.Find(Factory).GetComponent<FactoryOBJ>().ProductingName);
     }
 
     [Fact]

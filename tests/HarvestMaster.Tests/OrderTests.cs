@@ -46,10 +46,12 @@ public class OrderTests
         Assert.Equal(10, Game.Data.UserOrderOBJList.Count);
         Assert.True(Game.Exists("OrderItem9#1/WaitingPanel/OrderImg/Time"));
 
-        Game.Run("wait 10.3");
+        Game.Run("wait 0.5");
+        Game.Data.AddExp(1);
+        Game.Run("wait 9.8");
         Assert.True(Game.Exists("OrderItem9#1/NormalPanel/HeadBtn"));
         Assert.Equal((124 + price).ToString(), Game.Text("UIMainWindow/CoinPanel/CoinTxt"));
-        Assert.Equal(exp + "/10", Game.Text("UIMainWindow/GradePanel/ExpTxt"));
+        Assert.Equal(exp + 1 + "/10", Game.Text("UIMainWindow/GradePanel/ExpTxt"));
     }
 
     [Fact]
@@ -144,5 +146,12 @@ public class OrderTests
         string time = Game.Text("OrderItem9/WaitingPanel/OrderImg/Time");
         Game.Run("wait 1.1");
         Assert.NotEqual(time, Game.Text("OrderItem9/WaitingPanel/OrderImg/Time"));
+
+        // a save left with no orders starts with ten new ones
+        Game.Data.UserOrderOBJList.Clear();
+        Game.Data.SaveUserOrderOBJData();
+        Game.Restart();
+        Assert.Equal(10, Game.Data.UserOrderOBJList.Count);
+        Assert.True(Game.Exists("OrderItem9/NormalPanel/HeadBtn"));
     }
 }

@@ -89,5 +89,17 @@ public class SettingsTests
         Assert.Equal(189, lands.childCount);
         Vector3[] drawn = GameObject.Find("ShareManage/FruitPanel").transform.Cast<Transform>().Select(t => t.localPosition).OrderBy(p => p.x).ToArray();
         Assert.Equal(new[] { lands.GetChild(86).localPosition, lands.GetChild(100).localPosition }, drawn);
+
+        // land bought out to the third column: the picture starts at the texture's edge
+        Game.Run("tap UIShareWindow/Bg/CloseBtn", "tap UISettingWindow/CloseBtn");
+        Game.Data.AddCoin(218200);
+        foreach (int key in new[] { 79, 72, 65, 58, 51, 44, 37, 30, 23, 16 })
+        {
+            Game.Run("tap LandItem" + key, "tap UIBuyLandWindow/Bg/BuyBtn");
+        }
+        Game.Run("tap UIMainWindow/SettingBtn", "tap UISettingWindow/Bg/ShareBtn", "wait 0.2");
+        picture = Game.Find("UIShareWindow/Bg/ShareImg").GetComponent<Image>().sprite;
+        Assert.Equal(0, picture.rect.x);
+        Assert.Equal(400 + 150 * 13 + 400 - 100, picture.rect.width);
     }
 }

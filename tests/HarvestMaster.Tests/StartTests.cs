@@ -14,5 +14,6 @@ public class StartTests
         Assert.Equal("1", Game.Text("UIMainWindow/GradePanel/Img_exp/GradeTxt"));
         Assert.Equal(10, Game.Data.UserOrderOBJList.Count);
         Assert.Equal(GameBaseData.GetStringByKey("guide1"), Game.Text("UIGuideNormalWindow/Panel/Bg/DesTxt"));
+        Assert.NotNull(Game.Find("UIRoot").GetComponent<UnityEngine.UI.GraphicRaycaster>());
     }
 }

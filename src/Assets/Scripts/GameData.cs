@@ -712,6 +712,10 @@ public class GameData : Singleton<GameData>
         if( PlayerPrefs.HasKey("orderData") )
         {
             string savedJSON = PlayerPrefs.GetString("orderData");
+            if( savedJSON == string.Empty )
+            {
+                return;
+            }
             
             JsonData allObjects = JsonMapper.ToObject(savedJSON);
             

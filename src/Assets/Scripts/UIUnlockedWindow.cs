@@ -252,6 +252,18 @@ public class UIUnlockedWindow : MUJIUIPage {
                 AdjustItemPos(2);
                 AdjustItemPos(3);
             }
+            else
+            {
+                transform.Find("Bg/Panel2").gameObject.SetActive(false);
+                transform.Find("Bg/Panel3").gameObject.SetActive(true);
+                transform.Find("Bg/Panel4").gameObject.SetActive(true);
+
+                originalP3Y = originalP3Y + deltaP3Y;
+
+                AdjustItemPos(1);
+                AdjustItemPos(3);
+                AdjustItemPos(4);
+            }
         }
 
         else if (listCount == 4)
@@ -270,6 +282,11 @@ public class UIUnlockedWindow : MUJIUIPage {
             transform.Find("Bg/Panel2").gameObject.SetActive(true);
             transform.Find("Bg/Panel3").gameObject.SetActive(true);
             transform.Find("Bg/Panel4").gameObject.SetActive(true);
+
+            Transform panel3 = transform.Find("Bg/Panel3");
+            panel3.localPosition = new Vector3(originalP3X, originalP3Y - deltaP3Y, panel3.localPosition.z);
+            Transform panel4 = transform.Find("Bg/Panel4");
+            panel4.localPosition = new Vector3(originalP3X, originalP4Y - deltaP4Y, panel4.localPosition.z);
 
             AdjustItemPos(1);
             AdjustItemPos(2);

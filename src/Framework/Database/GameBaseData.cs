@@ -248,6 +248,10 @@ public class GameBaseData
             } else {
                 countB = fruitBaseCount2;
             }
+            if (countC == 0) {
+                fruitID3 = 0;
+                CProductName = string.Empty;
+            }
         }
 
 

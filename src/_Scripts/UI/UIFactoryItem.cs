@@ -256,6 +256,13 @@ public class UIFactoryItem : MonoBehaviour
         JsonData stuffs = curGradeData["stuff"];
         for (int i = 0; i < stuffs.Count; i++)
         {
+            if (GameData.Instance.GetFruitProduct(stuffs[i]["stuffName"].ToString()) < int.Parse(stuffs[i]["amount"].ToString()))
+            {
+                return;
+            }
+        }
+        for (int i = 0; i < stuffs.Count; i++)
+        {
             string n = stuffs[i]["stuffName"].ToString();
             string amount = stuffs[i]["amount"].ToString();
             if (!GameData.Instance.ConsumeFruitProduct(n, int.Parse(amount)))
@@ -290,6 +297,7 @@ public class UIFactoryItem : MonoBehaviour
             {
                 Debug.Log("Video is finished in FastByVid!!!!!!!");
                 _fobj.FastProduction(300);
+                onProductProcessChange(_fobj.ProductionFinishTime - TimeHelper.GetTotalSecond());
             }
             else
             {

@@ -140,7 +140,7 @@ public class UIBuildingItem : MonoBehaviour {
 
     private void BuildTouch()
     {
-        List<LandFrame> landFrame = LandData.Instance.GetEmptyLandFrame(4);
+        List<LandFrame> landFrame = LandData.Instance.GetEmptyLandFrame(_occ);
         if (landFrame != null)
         {
             if (GameData.Instance.UseCoin(_price, (bool ispay) =>

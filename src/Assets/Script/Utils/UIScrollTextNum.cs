@@ -45,7 +45,7 @@ public class UIScrollText : MonoBehaviour
         int changeNum = Singleton<GameData>.Instance.UserCoin - curCoinp;
         int amount = changeNum >= 10 ? 10 : changeNum;
         int preAddcoin = amount >= 10 ? changeNum / 10 : 1;
-        float second = 0.5f / amount;
+        float second = amount > 0 ? 0.5f / amount : 0;
         while (true)
         {
             yield return new WaitForSeconds(second);

@@ -53,6 +53,7 @@ public class UIBuildingFactoryWindow : MUJIUIPage
                 {
                     Debug.Log("Video is finished in _buildFastByVidBtn!!!!!!!");
                     _fobj.FastBuilding(300);
+                    onBuildProcessChange(_fobj.BuildFinishedTime - TimeHelper.GetTotalSecond());
                 }
                 else
                 {
@@ -90,6 +91,7 @@ public class UIBuildingFactoryWindow : MUJIUIPage
     {
         _fobj = fobj;
         _fobj.OnBuildProcessChange += onBuildProcessChange;
+        _buildFastByVidBtn.interactable = false;
         //更新建造时间文本
         onBuildProcessChange(_fobj.BuildFinishedTime-TimeHelper.GetTotalSecond());
 
@@ -98,7 +100,6 @@ public class UIBuildingFactoryWindow : MUJIUIPage
         _factoryImg.SetNativeSize();
 
         _factoryNameTitleTxt.text = GameBaseData.GetStringByKey(fobj.Name);
-        _buildFastByVidBtn.interactable = false;
     }
 
 

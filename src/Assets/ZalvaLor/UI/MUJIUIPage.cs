@@ -100,6 +100,7 @@ namespace ZalvaLor.UI
             {
                 root = new GameObject("UIRoot");
                 root.AddComponent<Canvas>();
+                root.AddComponent<UnityEngine.UI.GraphicRaycaster>();
                 root.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
                 new GameObject("NormalRoot").transform.SetParent(root.transform, false);
                 new GameObject("FixedRoot").transform.SetParent(root.transform, false);

@@ -121,6 +121,7 @@ public class UIFruitDetailWindow : MUJIUIPage
                 {
                     Debug.Log("Video is finished in _productFastByVidBtn!!!!!!!");
                     _FOBJ.FastProduction(300);
+                    onProductProcessChange(_FOBJ.ProductionFinishTime - TimeHelper.GetTotalSecond());
                 }
                 else
                 {
@@ -148,6 +149,7 @@ public class UIFruitDetailWindow : MUJIUIPage
                 {
                     Debug.Log("Video is finished in _buildFastByVidBtn!!!!!!!");
                     _FOBJ.FastBuilding(300);
+                    onBuildProcessChange(_FOBJ.BuildFinishedTime - TimeHelper.GetTotalSecond());
                 }
                 else
                 {

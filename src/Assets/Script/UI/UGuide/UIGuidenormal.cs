@@ -19,6 +19,7 @@ public class UIGuideNormal : MonoBehaviour
     Tweener _npcIconTweener;
     Sequence _mySequence;
     Sequence _handEffect;
+    Coroutine _handDragCoroutine;
     void Awake()
     {
         EventTriggerListener.Get(this.gameObject).onDown += OnDown;
@@ -135,12 +136,17 @@ public class UIGuideNormal : MonoBehaviour
 
     public void ShowHandDrag(Vector2 pos1, Vector2 pos2, float delay)
     {
-        StartCoroutine(showHandDrag(pos1, pos2, delay));
+        CloseHandDrag();
+        _handDragCoroutine = StartCoroutine(showHandDrag(pos1, pos2, delay));
         transform.Find("Panel/HandImg").gameObject.SetActive(true);
         transform.Find("Panel/HandImg").position = (pos1 - new Vector2(0.8f, 0.8f));
     }
     public void CloseHandDrag()
     {
+        if (_handDragCoroutine != null)
+        {
+            StopCoroutine(_handDragCoroutine);
+        }
         _handEffect.Pause();
         _handEffect.Kill();
         transform.Find("Panel/HandImg").GetComponent<Image>().color = new Color(1, 1, 1, 1);

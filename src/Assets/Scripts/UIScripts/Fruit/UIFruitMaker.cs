@@ -25,6 +25,11 @@ public class UIFruitMaker : MonoBehaviour, IDropHandler, IPointerDownHandler {
 
         Singleton<GameData>.Instance.OnGameDataChange += OnGameDataChange; 
     }
+
+    void OnDestroy()
+    {
+        Singleton<GameData>.Instance.OnGameDataChange -= OnGameDataChange;
+    }
     // Use this for initialization
     void Start () {
 	

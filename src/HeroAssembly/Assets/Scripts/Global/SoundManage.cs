@@ -70,7 +70,7 @@ public class SoundManage : Singleton<SoundManage>
         _soundAudioSource.playOnAwake = false;
         _soundAudioSource.clip = audio;
         _soundAudioSource.volume = volume;
-        _soundAudioSource.loop = false;
+        _soundAudioSource.loop = loop;
         _soundAudioSource.pitch = pitch;
         _soundAudioSource.Play();
         if (!loop)

@@ -215,6 +215,8 @@ public class ShareManage : Singleton<ShareManage>
         int lieshu = _hhList.Count;
         int totalPixel = pianyi + 150 * lieshu + pianyi;
         int start1 = _hhList[0] * 150 - pianyi;
+        int end1 = Math.Min(start1 + totalPixel, ShareRander.width);
+        start1 = Math.Max(start1, 0);
         int width = ShareRander.width;
         int height = ShareRander.height;
         Texture2D tex2d = new Texture2D(width, height, TextureFormat.ARGB32, false);
@@ -224,7 +226,7 @@ public class ShareManage : Singleton<ShareManage>
         tex2d.Apply();
         RenderTexture.active = currentActiveRT;
 
-        Sprite s = Sprite.Create(tex2d, new Rect(start1, 0, totalPixel, ShareRander.height), Vector2.zero);
+        Sprite s = Sprite.Create(tex2d, new Rect(start1, 0, end1 - start1, ShareRander.height), Vector2.zero);
 
         _callback(s);
     }

@@ -362,6 +362,10 @@ public class FactoryOBJ : FruitFrame
 
     private void finishProduct()
     {
+        if (_productCoroutine != null)
+        {
+            StopCoroutine(_productCoroutine);
+        }
         _curFruitAmount = _maxFruitAmount - _curOrderRewardCount;
         _productingName = string.Empty;
         transform.Find("ProductingPanel").gameObject.SetActive(false);
@@ -423,7 +427,6 @@ public class FactoryOBJ : FruitFrame
         {
             if (count <= 0)
             {
-                StopCoroutine(_rewardAnimatCoroutine);
                 break;
             }
 

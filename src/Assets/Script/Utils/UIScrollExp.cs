@@ -18,6 +18,10 @@ public class UIScrollExp : MonoBehaviour
     }
     public void UpdateExpTextDelay(int exp)
     {
+        if (_expScrollCoroutine != null)
+        {
+            StopCoroutine(_expScrollCoroutine);
+        }
         _expScrollCoroutine = StartCoroutine(expAnima(exp));
     }
 
