@@ -215,10 +215,10 @@ public class ShareManage : Singleton<ShareManage>
         int lieshu = _hhList.Count;
         int totalPixel = pianyi + 150 * lieshu + pianyi;
         int start1 = _hhList[0] * 150 - pianyi;
-        int end1 = Math.Min(start1 + totalPixel, ShareRander.width);
-        start1 = Math.Max(start1, 0);
         int width = ShareRander.width;
         int height = ShareRander.height;
+        int end1 = Math.Min(start1 + totalPixel, width);
+        start1 = Math.Max(start1, 0);
         Texture2D tex2d = new Texture2D(width, height, TextureFormat.ARGB32, false);
 
         RenderTexture.active = ShareRander;
