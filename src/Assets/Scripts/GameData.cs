@@ -594,8 +594,7 @@ public class GameData : Singleton<GameData>
         {
             return 0;
         }
-        int amount = _userStorageData[name];
-        return amount;
+        return _userStorageData[name];
     }
 
     public void LoadFruitProduct()
@@ -604,11 +603,11 @@ public class GameData : Singleton<GameData>
         {
             string savedJSON = PlayerPrefs.GetString("storageData");
             JsonData allObjects = JsonMapper.ToObject(savedJSON);
-            var key = allObjects.Keys.GetEnumerator();
-            key.Reset();
-            while (key.MoveNext())
+            var keyEnumerator = allObjects.Keys.GetEnumerator();
+            keyEnumerator.Reset();
+            while (keyEnumerator.MoveNext())
             {
-                string productKey = key.Current;
+                string productKey = keyEnumerator.Current;
                 int amount = (int)allObjects[productKey];
                 _userStorageData.Add(productKey, amount);
             }

@@ -26,32 +26,32 @@ public class GameBaseData
         string userDefaultStr = "{\"coin\":124,\"diamond\":10,\"grade\":1,\"exp\":0,\"doubleReward\":false,\"doubleBuild\":false,\"doubleRewardDeadline\":0,\"doubleBuildDeadline\":0,\"guideFront\":false}";
         UserDefaultBaseData = JsonMapper.ToObject(userDefaultStr);
         // 读取水果配置表
-        string str = Singleton<GameManage>.Instance.LoadJson("Data/FruitData");
-        FruitBaseData = JsonMapper.ToObject(str);
+        string fruitDataStr = Singleton<GameManage>.Instance.LoadJson("Data/FruitData");
+        FruitBaseData = JsonMapper.ToObject(fruitDataStr);
         // 读取基础土地信息
-        string str2 = "[-1,-1,-1,-1,-1,-1,-1,80000,80000,80000,80000,80000,80000,-1,63500,63500,63500,63500,63500,63500,-1,51000,51000,51000,51000,51000,51000,-1,37500,37500,37500,37500,37500,37500,-1,26000,26000,26000,26000,26000,26000,-1,18500,18500,18500,18500,18500,18500,-1,12000,12000,12000,12000,12000,12000,-1,7000,7000,7000,7000,7000,7000,-1,2000,2000,2000,2000,2000,2000,-1,600,600,600,600,600,600,-1,600,100,100,100,100,100,-1,600,100,0,0,0,100,-1,600,100,0,0,0,100,-1,600,100,0,0,0,100,-1,600,100,100,100,100,100,-1,600,600,600,600,600,600,-1,2000,2000,2000,2000,2000,2000,-1,7000,7000,7000,7000,7000,7000,-1,12000,12000,12000,12000,12000,12000,-1,18500,18500,18500,18500,18500,18500,-1,26000,26000,26000,26000,26000,26000,-1,37500,37500,37500,37500,37500,37500,-1,51000,51000,51000,51000,51000,51000,-1,63500,63500,63500,63500,63500,63500,-1,80000,80000,80000,80000,80000,80000,-1,-1,-1,-1,-1,-1,-1,-1]";
-        LandBaseData = JsonMapper.ToObject(str2);
+        string landDataStr = "[-1,-1,-1,-1,-1,-1,-1,80000,80000,80000,80000,80000,80000,-1,63500,63500,63500,63500,63500,63500,-1,51000,51000,51000,51000,51000,51000,-1,37500,37500,37500,37500,37500,37500,-1,26000,26000,26000,26000,26000,26000,-1,18500,18500,18500,18500,18500,18500,-1,12000,12000,12000,12000,12000,12000,-1,7000,7000,7000,7000,7000,7000,-1,2000,2000,2000,2000,2000,2000,-1,600,600,600,600,600,600,-1,600,100,100,100,100,100,-1,600,100,0,0,0,100,-1,600,100,0,0,0,100,-1,600,100,0,0,0,100,-1,600,100,100,100,100,100,-1,600,600,600,600,600,600,-1,2000,2000,2000,2000,2000,2000,-1,7000,7000,7000,7000,7000,7000,-1,12000,12000,12000,12000,12000,12000,-1,18500,18500,18500,18500,18500,18500,-1,26000,26000,26000,26000,26000,26000,-1,37500,37500,37500,37500,37500,37500,-1,51000,51000,51000,51000,51000,51000,-1,63500,63500,63500,63500,63500,63500,-1,80000,80000,80000,80000,80000,80000,-1,-1,-1,-1,-1,-1,-1,-1]";
+        LandBaseData = JsonMapper.ToObject(landDataStr);
         // 读取厂房配置表
-        string str3 = Singleton<GameManage>.Instance.LoadJson("Data/FactoryData");
-        FactoryBaseData = JsonMapper.ToObject(str3);
+        string factoryDataStr = Singleton<GameManage>.Instance.LoadJson("Data/FactoryData");
+        FactoryBaseData = JsonMapper.ToObject(factoryDataStr);
         // 读取装饰物配置表
-        string str4 = Singleton<GameManage>.Instance.LoadJson("Data/OrnamentData");
-        OrnamentBaseData = JsonMapper.ToObject(str4);
+        string ornamentDataStr = Singleton<GameManage>.Instance.LoadJson("Data/OrnamentData");
+        OrnamentBaseData = JsonMapper.ToObject(ornamentDataStr);
         // 读取升级表
-        string str5 = Singleton<GameManage>.Instance.LoadJson("Data/GradeData");
-        GradeBaseData = JsonMapper.ToObject(str5);
+        string gradeDataStr = Singleton<GameManage>.Instance.LoadJson("Data/GradeData");
+        GradeBaseData = JsonMapper.ToObject(gradeDataStr);
         // 读取产品表
-        string str6 = Singleton<GameManage>.Instance.LoadJson("Data/productsData");
-        ProductsBaseData = JsonMapper.ToObject(str6);
+        string productsDataStr = Singleton<GameManage>.Instance.LoadJson("Data/productsData");
+        ProductsBaseData = JsonMapper.ToObject(productsDataStr);
         // 读取订单创建表
-        string str7 = Singleton<GameManage>.Instance.LoadJson("Data/orderData");
-        OrderBaseData = JsonMapper.ToObject(str7);
+        string orderDataStr = Singleton<GameManage>.Instance.LoadJson("Data/orderData");
+        OrderBaseData = JsonMapper.ToObject(orderDataStr);
         // 读取语言表
-        string str8 = Singleton<GameManage>.Instance.LoadJson("Data/language_en");
-        LanguageBaseData = JsonMapper.ToObject(str8);
+        string languageDataStr = Singleton<GameManage>.Instance.LoadJson("Data/language_en");
+        LanguageBaseData = JsonMapper.ToObject(languageDataStr);
         // 读取订单称号表
-        string str9 = Singleton<GameManage>.Instance.LoadJson("Data/OrderNameData");
-        OrderNameBaseData = JsonMapper.ToObject(str9);
+        string orderNameDataStr = Singleton<GameManage>.Instance.LoadJson("Data/OrderNameData");
+        OrderNameBaseData = JsonMapper.ToObject(orderNameDataStr);
     }
     // 通过名字获取水果的基础信息
     public static JsonData GetFruitBaseDataByName(string name) {
@@ -99,13 +99,13 @@ public class GameBaseData
     }
     // 获取所有装饰物的基础数据
     public static List<JsonData> GetOrnamentBaseData() {
-        var factoryArr = new List<JsonData>();
+        var ornamentArr = new List<JsonData>();
         for (var i = 0; i < OrnamentBaseData.Count; i++) {
             JsonData baseData = OrnamentBaseData[i];
-            factoryArr.Add(baseData);
+            ornamentArr.Add(baseData);
         }
-        if (factoryArr.Count > 0) {
-            return factoryArr;
+        if (ornamentArr.Count > 0) {
+            return ornamentArr;
         }
         return null;
     }
@@ -160,10 +160,10 @@ public class GameBaseData
                 }
             }
         }
-        JsonData data1 = GradeBaseData[GradeBaseData.Count - 2];
-        JsonData data2 = GradeBaseData[GradeBaseData.Count - 1];
-        result.Add(exp - (int)data1["totalExp"]);
-        result.Add((int)data2["exp"]);
+        JsonData secondLastData = GradeBaseData[GradeBaseData.Count - 2];
+        JsonData lastData = GradeBaseData[GradeBaseData.Count - 1];
+        result.Add(exp - (int)secondLastData["totalExp"]);
+        result.Add((int)lastData["exp"]);
         return result;
     }
     // 通过grade获取订单创建所需的材料
