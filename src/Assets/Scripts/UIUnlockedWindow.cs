@@ -40,9 +40,9 @@ public class UIUnlockedWindow : MUJIUIPage {
         originalX = rt.sizeDelta.x;
         originalY = rt.sizeDelta.y;
 
-        RectTransform rt1 = transform.Find("Bg/canvas").GetComponent<RectTransform>();
-        originalCanvasX = rt1.sizeDelta.x;
-        originalCanvasY = rt1.sizeDelta.y;
+        RectTransform rtcanvas = transform.Find("Bg/canvas").GetComponent<RectTransform>();
+        originalCanvasX = rtcanvas.sizeDelta.x;
+        originalCanvasY = rtcanvas.sizeDelta.y;
 
         deltaP3Y = 0;
         deltaP4Y = 0;

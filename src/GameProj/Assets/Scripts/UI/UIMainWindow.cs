@@ -8,7 +8,7 @@ using DG.Tweening;
 
 public class UIMainWindow : MUJIUIPage
 {
-    private List<UIOrderItem> _orderItemDic = new List<UIOrderItem>();
+    private List<UIOrderItem> _orderItemList = new List<UIOrderItem>();
     private UICommonList _uiLandList;
     private Transform _uiFruitList;
     private UICommonList _uiFruitScrollList;
@@ -147,8 +147,8 @@ public class UIMainWindow : MUJIUIPage
             if (complex != null)
             {
                 Transform ornamentOBJ = Singleton<GameManage>.Instance.NewOrnamentOBJ("Fountain_O", 4).transform;
-                Transform _uiFruitList = Singleton<GameManage>.Instance.GetUIWindow<UIMainWindow>().UIFruitList;
-                ornamentOBJ.SetParent(_uiFruitList);
+                Transform fruitList = Singleton<GameManage>.Instance.GetUIWindow<UIMainWindow>().UIFruitList;
+                ornamentOBJ.SetParent(fruitList);
                 ornamentOBJ.localScale = new Vector3(1, 1, 1);
                 (ornamentOBJ as RectTransform).anchoredPosition = Singleton<LandData>.Instance.GetComplexLocation(complex);
                 FruitFrame frame = ornamentOBJ.GetComponent<FruitFrame>();
@@ -388,7 +388,7 @@ public class UIMainWindow : MUJIUIPage
                 Transform item = _uiOrderList.CreateItem(i);
                 _fitter.AddItem(item.GetComponent<UIOrderItem>());
                 item.GetComponent<UIOrderItem>().RefreshInfo(jsonDataList[keyList[i]]);
-                _orderItemDic.Add(item.GetComponent<UIOrderItem>());
+                _orderItemList.Add(item.GetComponent<UIOrderItem>());
             }
         }
         else
@@ -399,7 +399,7 @@ public class UIMainWindow : MUJIUIPage
                 Transform item = _uiOrderList.CreateItem(i);
                 _fitter.AddItem(item.GetComponent<UIOrderItem>());
                 item.GetComponent<UIOrderItem>().CreateOrderIM(i);
-                _orderItemDic.Add(item.GetComponent<UIOrderItem>());
+                _orderItemList.Add(item.GetComponent<UIOrderItem>());
                 if (i == 0)
                 {
                     _firstOrder = item.gameObject;
@@ -410,20 +410,20 @@ public class UIMainWindow : MUJIUIPage
     }
     public void RemoveOrderItem(UIOrderItem orderItem)
     {
-        _orderItemDic.Remove(orderItem);
+        _orderItemList.Remove(orderItem);
         _fitter.RemoveItem(orderItem);
         orderItem.DestorySelf();
     }
     public bool AddOrderItem()
     {
-        if (_orderItemDic.Count >= 10)
+        if (_orderItemList.Count >= 10)
         {
             return false;
         }
         bool haveWaitOrder = false;
-        for (int i = 0; i < _orderItemDic.Count; ++i)
+        for (int i = 0; i < _orderItemList.Count; ++i)
         {
-            if (_orderItemDic[i].IsWaiting)
+            if (_orderItemList[i].IsWaiting)
             {
                 haveWaitOrder = true;
             }
@@ -432,11 +432,11 @@ public class UIMainWindow : MUJIUIPage
         {
             return false;
         }
-        int num = _orderItemDic.Count;
+        int num = _orderItemList.Count;
         Transform item = _uiOrderList.CreateItem(num);
         _fitter.AddItem(item.GetComponent<UIOrderItem>());
         item.GetComponent<UIOrderItem>().CreateOrder(num);
-        _orderItemDic.Add(item.GetComponent<UIOrderItem>());
+        _orderItemList.Add(item.GetComponent<UIOrderItem>());
         return true;
     }
     // coinExp
