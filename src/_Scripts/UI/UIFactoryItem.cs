@@ -100,10 +100,10 @@ public class UIFactoryItem : MonoBehaviour
         _gradeTxt.text = _lockLevel.ToString();
         
         JsonData curGradeData = _currentProductData["gradeData"][_fobj.Level - 1];
-        int gs = int.Parse(curGradeData["reserve"].ToString());
+        int reserveAmount = int.Parse(curGradeData["reserve"].ToString());
 
         Transform produceTxt = _produceBtn.transform.Find("ProduceTxt");
-        produceTxt.GetComponent<Text>().text = GameBaseData.GetStringByKey("produce")+" X"+gs.ToString();
+        produceTxt.GetComponent<Text>().text = GameBaseData.GetStringByKey("produce")+" X"+reserveAmount.ToString();
         //是否可以开始生产 or 结束材料
         if (_fobj.ProductingName != String.Empty)
         {
@@ -118,20 +118,20 @@ public class UIFactoryItem : MonoBehaviour
         JsonData stuffs = curGradeData["stuff"];
         for (int i = 0; i < stuffs.Count; i++)
         {
-            string n = stuffs[i]["stuffName"].ToString();
+            string stuffName = stuffs[i]["stuffName"].ToString();
             string amount = stuffs[i]["amount"].ToString();
-            string spName = "Products/" + n;
+            string spName = "Products/" + stuffName;
             _unlockPanel.transform.Find("ProductShowPanel/Stuff" + (i + 1)).GetComponent<Image>().sprite =
                 GameManage.Instance.LoadSpriteByPrefabs(spName);
             _unlockPanel.transform.Find("ProductShowPanel/Stuff" + (i + 1)).gameObject.SetActive(true);
             _unlockPanel.transform.Find("ProductShowPanel/Stuff" + (i + 1)).GetComponent<Image>().SetNativeSize();
             //现有量
-            int h = GameData.Instance.GetFruitProduct(n);
+            int ownedAmount = GameData.Instance.GetFruitProduct(stuffName);
             _unlockPanel.transform.Find("ProductShowPanel/StuffCount" + (i + 1))
-                .GetComponent<Text>().text = h + "/" + amount;
+                .GetComponent<Text>().text = ownedAmount + "/" + amount;
             _unlockPanel.transform.Find("ProductShowPanel/StuffCount" + (i + 1)).gameObject.SetActive(true);
 
-            if (h < int.Parse(amount))
+            if (ownedAmount < int.Parse(amount))
             {
                 //如果不足 数量标红并隐藏对号
                 _unlockPanel.transform.Find("ProductShowPanel/StuffCount" + (i + 1)).GetComponent<Text>().color =
@@ -263,9 +263,9 @@ public class UIFactoryItem : MonoBehaviour
         }
         for (int i = 0; i < stuffs.Count; i++)
         {
-            string n = stuffs[i]["stuffName"].ToString();
+            string stuffName = stuffs[i]["stuffName"].ToString();
             string amount = stuffs[i]["amount"].ToString();
-            if (!GameData.Instance.ConsumeFruitProduct(n, int.Parse(amount)))
+            if (!GameData.Instance.ConsumeFruitProduct(stuffName, int.Parse(amount)))
             {
                 return;
             }

@@ -138,7 +138,7 @@ public class FruitOBJ : FruitFrame
 
     private void playGrowAnimation()
     {
-        transform.transform.localScale = new Vector3(0.6f, 0f, 1f);
+        transform.localScale = new Vector3(0.6f, 0f, 1f);
         DOTween.Sequence().Append(
             transform.DOScale(1f, 0.2f).SetUpdate(true).SetAutoKill(true).SetEase(Ease.OutBack)).Play();
     }
@@ -231,9 +231,8 @@ public class FruitOBJ : FruitFrame
             return;
         }
 
-        var v = (double)dt / _perSecond;
-        int i = (int)Math.Ceiling(v);
-        _curFruitAmount = _maxFruitAmount - i;
+        int remainingAmount = (int)Math.Ceiling((double)dt / _perSecond);
+        _curFruitAmount = _maxFruitAmount - remainingAmount;
         showProductInFruit();
         _curSpeedUPDiamond = (int)Math.Ceiling((double)dt / GameBaseData.PerDiamondSecond);
     }
@@ -266,16 +265,16 @@ public class FruitOBJ : FruitFrame
         {
             return false;
         }
-        int factit = 0;
+        int rewardFactor = 0;
         if (Singleton<GameData>.Instance.DoubleReward)
         {
-            factit = 2;
+            rewardFactor = 2;
         }
         else
         {
-            factit = 1;
+            rewardFactor = 1;
         }
-        Singleton<GameData>.Instance.AddFruitProduct(_productName, _curFruitAmount * factit);
+        Singleton<GameData>.Instance.AddFruitProduct(_productName, _curFruitAmount * rewardFactor);
         Singleton<GameData>.Instance.SaveFruitProduct();
         var total = _curFruitAmount;
         _curFruitAmount = 0;

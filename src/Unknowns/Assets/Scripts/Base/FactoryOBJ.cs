@@ -227,8 +227,8 @@ public class FactoryOBJ : FruitFrame
             else if (_productingName != string.Empty && nowSec < _productionFinishTime)
             {
                 var dt = _productionFinishTime - nowSec;
-                var maxAmount = _maxFruitAmount - (dt / _perSecond) - 1;
-                _curFruitAmount = maxAmount - _curOrderRewardCount;
+                var producedAmount = _maxFruitAmount - (dt / _perSecond) - 1;
+                _curFruitAmount = producedAmount - _curOrderRewardCount;
                 showProductInFactory(false);
                 _productCoroutine = StartCoroutine(waitForOneSecondProduct());
                 transform.Find("ProductingPanel").gameObject.SetActive(true);
@@ -238,7 +238,7 @@ public class FactoryOBJ : FruitFrame
 
     private void playGrowAnimation()
     {
-        transform.transform.localScale = new Vector3(0.6f, 0f, 1f);
+        transform.localScale = new Vector3(0.6f, 0f, 1f);
         DOTween.Sequence().Append(
             _growTweener = transform.DOScale(1f, 0.2f).SetUpdate(true).SetAutoKill(true).SetEase(Ease.OutBack)).Play();
     }
@@ -344,20 +344,19 @@ public class FactoryOBJ : FruitFrame
             return;
         }
 
-        var v = (double)dt / _perSecond;
-        int i = (int)Math.Ceiling(v);
+        int remainingAmount = (int)Math.Ceiling((double)dt / _perSecond);
 
-        var maxAmount = _maxFruitAmount - i;
+        var producedAmount = _maxFruitAmount - remainingAmount;
 
-        _curFruitAmount = maxAmount - _curOrderRewardCount;
+        _curFruitAmount = producedAmount - _curOrderRewardCount;
         showProductInFactory();
         _curSpeedUPDiamond = (int)Math.Ceiling((double)dt / GameBaseData.PerDiamondSecond);
         transform.Find("ProductingPanel/TimeTxt").GetComponent<Text>().text =
             TimeHelper.GetGameTimeStr(dt);
-        var p = _maxFruitAmount * _perSecond;
-        var diff = (float) (p - dt) / (float) p;
-        diff = (diff * 0.8f) + 0.2f;
-        transform.Find("ProductingPanel/Slider").GetComponent<Slider>().value = diff;
+        var totalTime = _maxFruitAmount * _perSecond;
+        var progress = (float) (totalTime - dt) / totalTime;
+        progress = (progress * 0.8f) + 0.2f;
+        transform.Find("ProductingPanel/Slider").GetComponent<Slider>().value = progress;
     }
 
     private void finishProduct()
@@ -380,16 +379,16 @@ public class FactoryOBJ : FruitFrame
         {
             return false;
         }
-        int factit = 0;
+        int rewardFactor = 0;
         if (Singleton<GameData>.Instance.DoubleReward)
         {
-            factit = 2;
+            rewardFactor = 2;
         }
         else
         {
-            factit = 1;
+            rewardFactor = 1;
         }
-        Singleton<GameData>.Instance.AddFruitProduct(_productedName, _curFruitAmount * factit);
+        Singleton<GameData>.Instance.AddFruitProduct(_productedName, _curFruitAmount * rewardFactor);
         _curOrderRewardCount = _curOrderRewardCount + _curFruitAmount;
         var total = _curFruitAmount;
         _curFruitAmount = 0;
