@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 public class UIOrderItem : MonoBehaviour
 {
-    public delegate void OnBuildProcessChangeEvent(int dt); /* 等待过程改变事件回调 */
-    public OnBuildProcessChangeEvent OnWaitingProcessChange; /* 事件 */
+    public delegate void OnWaitingProcessChangeEvent(int dt); /* 等待过程改变事件回调 */
+    public OnWaitingProcessChangeEvent OnWaitingProcessChange; /* 事件 */
     private Button _HeadBtn;
     private Text _text;
     private Image _Fruit1;
@@ -357,8 +357,8 @@ public class UIOrderItem : MonoBehaviour
         _BNumber = (int)_orderData["BID"];
         _CNumber = (int)_orderData["CID"];
 
-        JsonData data1 = GameBaseData.OrderNameBaseData["people"];
-        JsonData data2 = GameBaseData.OrderNameBaseData["action"];
+        JsonData peopleNames = GameBaseData.OrderNameBaseData["people"];
+        JsonData actionNames = GameBaseData.OrderNameBaseData["action"];
 
         int icon = _orderID % 14;
         int rem = icon > 6 ? 1 : 0;
@@ -374,8 +374,8 @@ public class UIOrderItem : MonoBehaviour
         }
 
         int rndAct = UnityEngine.Random.Range(0, 10);
-        string P = data1[rndPeople].ToString();
-        string A = data2[rndAct].ToString();
+        string P = peopleNames[rndPeople].ToString();
+        string A = actionNames[rndAct].ToString();
 
         _Des = P + " " + A;
 
@@ -483,9 +483,9 @@ public class UIOrderItem : MonoBehaviour
             _canCollect = false;
         }
 
-        int KV = _orderID % 14;
-        string  pathKV = "UIImage/img_head_" + (KV + 1);
-        _HeadBtn.GetComponent<Image>().sprite = Singleton<GameManage>.Instance.LoadSpriteByPrefabs(pathKV);
+        int headIndex = _orderID % 14;
+        string  headPath = "UIImage/img_head_" + (headIndex + 1);
+        _HeadBtn.GetComponent<Image>().sprite = Singleton<GameManage>.Instance.LoadSpriteByPrefabs(headPath);
 
     }
 

@@ -12,8 +12,8 @@ public class UIBuildingItem : MonoBehaviour {
     private Button _buildBtn;
     private int _occ;      // occupied land count
     private int _lockLevel;  // lock user grade
-    private JsonData _d;
-    private bool _isOrinament;
+    private JsonData _buildingData;
+    private bool _isOrnament;
     private Transform _unlockPanel;
     private Transform _lockPanel;
     public Material GrayMaterial;
@@ -40,8 +40,8 @@ public class UIBuildingItem : MonoBehaviour {
 
     public void RefreshInfo(JsonData buildingData, bool isOrnament = false)
     {
-        _d = buildingData;
-        _isOrinament = isOrnament;
+        _buildingData = buildingData;
+        _isOrnament = isOrnament;
         _unlockPanel = transform.Find("Bg/UnlockPanel");
         _lockPanel = transform.Find("Bg/LockPanel");
         _occ = (int)buildingData["occLand"];
@@ -49,7 +49,7 @@ public class UIBuildingItem : MonoBehaviour {
         _buildingName = buildingData["name"].ToString();
         transform.Find("Bg/BuildingNameTxt").GetComponent<Text>().text = GameBaseData.GetStringByKey(_buildingName);
         string _iconPath = string.Empty;
-        if (!_isOrinament)
+        if (!_isOrnament)
         {
             _iconPath = "Products/" + _buildingName + "_1";
         }
@@ -76,13 +76,13 @@ public class UIBuildingItem : MonoBehaviour {
         SwitchLockState();
     }
 
-    public void RefreshInfo(bool isoranme = false)
+    public void RefreshInfo(bool isOrnament = false)
     {
-        if (_d == null)
+        if (_buildingData == null)
         {
             return;
         }
-        RefreshInfo(_d, isoranme);
+        RefreshInfo(_buildingData, isOrnament);
     }
 
     // Switch Panel, lock or unlock
@@ -107,7 +107,7 @@ public class UIBuildingItem : MonoBehaviour {
         List<LandFrame> landFrame = LandData.Instance.GetEmptyLandFrame(_occ);
         if (landFrame != null)
         {
-            if (!_isOrinament)
+            if (!_isOrnament)
             {
                 Transform go = GameManage.Instance.NewFactoryOBJ(_buildingName, 1, _occ).transform;
                 Transform panel = GameManage.Instance.GetUIWindow<UIMainWindow>().UIFruitList;

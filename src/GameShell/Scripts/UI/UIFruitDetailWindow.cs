@@ -91,8 +91,7 @@ public class UIFruitDetailWindow : MUJIUIPage
         }
         _HarvestBtn.onClick.AddListener(() =>
         {
-            bool re = _FOBJ.RewardAll();
-            if (re)
+            if (_FOBJ.RewardAll())
             {
                 _productFastByVidBtn.interactable = false;
                 _buildFastByVidBtn.interactable = false;
