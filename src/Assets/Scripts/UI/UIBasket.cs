@@ -10,7 +10,7 @@ public class UIBasket : MonoBehaviour
 {
     private bool _isDraging = false;
     private Vector3 _originPosition;
-    private bool gFlag = false;
+    private bool _guideFinishing = false;
     // Use this for initialization
     void Awake()
     {
@@ -67,9 +67,9 @@ public class UIBasket : MonoBehaviour
 
         LandFrame lframe = Singleton<LandData>.Instance.GetLandFrameByWorldPosition(this.transform.position);
 
-        if (lframe != null && lframe.CurrentFrame != null && ((LandFrame)lframe).CurrentFrame.RewardAll())
+        if (lframe != null && lframe.CurrentFrame != null && lframe.CurrentFrame.RewardAll())
         {
-            ((LandFrame)lframe).CurrentFrame.ReProduct(string.Empty);
+            lframe.CurrentFrame.ReProduct(string.Empty);
             Singleton<SoundManage>.Instance.PlaySound("fruit_reward_sfx");
 
             if (!Singleton<GameData>.Instance.GuideFront)
@@ -77,30 +77,30 @@ public class UIBasket : MonoBehaviour
                 
                 if (Singleton<GuideManage>.Instance.DoingGuideStep == 8)
                 {
-                    int aflag = 0;
-                    Dictionary<int, LandFrame> AList = Singleton<LandData>.Instance.OwnedLandList;
-                    List<int> aKeys = new List<int>(AList.Keys);
+                    int landsWithFruit = 0;
+                    Dictionary<int, LandFrame> ownedLands = Singleton<LandData>.Instance.OwnedLandList;
+                    List<int> landKeys = new List<int>(ownedLands.Keys);
 
-                    for (int j = 0; j < AList.Count; j++)
+                    for (int j = 0; j < ownedLands.Count; j++)
                     {
-                        LandFrame lobj = AList[aKeys[j]];
+                        LandFrame lobj = ownedLands[landKeys[j]];
                         if (lobj.CurrentFrame != null && ((FruitOBJ)lobj.CurrentFrame).CurFruitAmount > 0)
                         {
-                            aflag++;
+                            landsWithFruit++;
                         }
                     }
-                    if (aflag <= 4)
+                    if (landsWithFruit <= 4)
                     {
-                        if (!gFlag)
+                        if (!_guideFinishing)
                         {
-                            gFlag = true;
+                            _guideFinishing = true;
                         }
                         else
                         {
                             return;
                         }
 
-                        StartCoroutine(finish5Guide());
+                        StartCoroutine(finishGuideDelay());
                     }
                 }
                 
@@ -110,7 +110,7 @@ public class UIBasket : MonoBehaviour
 
     }
 
-    IEnumerator finish5Guide()
+    IEnumerator finishGuideDelay()
     {
         yield return new WaitForSeconds(2.0f);
         Singleton<GuideManage>.Instance.SetGuideSucc();

@@ -62,7 +62,7 @@ public class UIGuideNormal : MonoBehaviour
             _DesBg.GetComponent<Image>().color = new Color(1, 1, 1, 0);
             _DesBg.localScale = new Vector3(0, 0, 1);
             _mySequence = DOTween.Sequence();
-            _mySequence.Append(_DesBg.DOScale(new Vector3(1, 1), 0.35f).SetEase(Ease.InOutQuart).SetAutoKill(true).SetUpdate(true)).OnComplete(cm).Append(_DesBg.GetComponent<Image>().DOFade(1, 0.35f).SetEase(Ease.InOutQuart).SetAutoKill(true).SetUpdate(true)); ;
+            _mySequence.Append(_DesBg.DOScale(new Vector3(1, 1), 0.35f).SetEase(Ease.InOutQuart).SetAutoKill(true).SetUpdate(true)).OnComplete(setSkipFlag).Append(_DesBg.GetComponent<Image>().DOFade(1, 0.35f).SetEase(Ease.InOutQuart).SetAutoKill(true).SetUpdate(true)); ;
             StartCoroutine(PlayDesTxtCo());
         })).Play();
         yield return new WaitForSeconds(0.5f);
@@ -80,7 +80,7 @@ public class UIGuideNormal : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         _npcBg2.GetComponent<Image>().color = new Color(1, 1, 1, 0);
     }
-    void cm()
+    void setSkipFlag()
     {
         _Skipflag = true;
     }
@@ -110,8 +110,8 @@ public class UIGuideNormal : MonoBehaviour
     public void Reverse()
     {
         transform.Find("Panel").localScale = new Vector3(transform.Find("Panel").localScale.x * -1, 1, 1);
-        int _n = transform.Find("Panel").localScale.x == 1 ? 1 : -1;
-        transform.Find("Panel/Bg/DesTxt").localScale = new Vector3(_n, 1, 1);
+        int scaleX = transform.Find("Panel").localScale.x == 1 ? 1 : -1;
+        transform.Find("Panel/Bg/DesTxt").localScale = new Vector3(scaleX, 1, 1);
     }
 
     public void SetArrowPosition(Vector3 pos)
@@ -120,7 +120,7 @@ public class UIGuideNormal : MonoBehaviour
         _Arrow.parent.transform.position = pos;
     }
 
-    public void CLoseArrow()
+    public void CloseArrow()
     {
         _Arrow.gameObject.SetActive(false);
     }

@@ -31,8 +31,7 @@ public class UIPolygon : Image, IPointerDownHandler, IDropHandler, IPointerClick
     }
     public override bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
     {
-        var hit = polygon.OverlapPoint(eventCamera.ScreenToWorldPoint(screenPoint));
-        return hit;
+        return polygon.OverlapPoint(eventCamera.ScreenToWorldPoint(screenPoint));
     }
 
     public void OnPointerDown(PointerEventData eventData)

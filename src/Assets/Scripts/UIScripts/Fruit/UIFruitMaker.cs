@@ -42,10 +42,8 @@ public class UIFruitMaker : MonoBehaviour, IDropHandler, IPointerDownHandler {
 
     public void RefreshInfo(JsonData fruitData)
     {
-        string fname = fruitData["name"].ToString();
-        _fname = fname;
-        int qty = (int)fruitData["occLand"];
-        _occland = qty;
+        _fname = fruitData["name"].ToString();
+        _occland = (int)fruitData["occLand"];
         _lockLevel = (int)fruitData["unlockLevel"];
         int price = (int)fruitData["price"];
         _price = price;

@@ -45,7 +45,7 @@ public class UIGuideNormalWindow : MUJIUIPage
     }
     public void CloseArrow()
     {
-        transform.GetComponent<UIGuideNormal>().CLoseArrow();
+        transform.GetComponent<UIGuideNormal>().CloseArrow();
     }
     public void Reverse()
     {

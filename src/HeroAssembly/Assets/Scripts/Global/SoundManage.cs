@@ -82,14 +82,12 @@ public class SoundManage : Singleton<SoundManage>
     #endregion
     AudioClip GetAudioClip(string soundName)
     {
-        AudioClip audio;
         if (_soundDic.ContainsKey(soundName))
         {
 
             return _soundDic[soundName];
         }
-        audio = GameManage.Instance.LoadAudio(ResourcePath + soundName);
-        return audio;
+        return GameManage.Instance.LoadAudio(ResourcePath + soundName);
     }
     #region utils
     /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-//分享图中的一个物体，PosX 用来排序（ShareManage）
+//分享图中的一个物体，PosY 用来排序（ShareManage）
 public class ShareFrame : MonoBehaviour
 {
-    public float PosX;
+    public float PosY;
 }

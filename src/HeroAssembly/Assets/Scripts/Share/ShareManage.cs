@@ -14,7 +14,7 @@ public class ShareManage : Singleton<ShareManage>
 
     private Dictionary<int, Transform> _LandList = new Dictionary<int, Transform>();
     private List<ShareFrame> _ShareList = new List<ShareFrame>();
-    private List<int> _hhList = new List<int>();
+    private List<int> _ownedLandColumns = new List<int>();
 
     // Use this for initialization
     void Awake()
@@ -38,7 +38,7 @@ public class ShareManage : Singleton<ShareManage>
         foreach (Transform child in transform.Find("LandPanel")) Destroy(child.gameObject);
         foreach (Transform child in transform.Find("FruitPanel")) Destroy(child.gameObject);
         _ShareList.Clear();
-        _hhList.Clear();
+        _ownedLandColumns.Clear();
         Dictionary<int, UserDataObj> ULands = Singleton<GameData>.Instance.LoadUserLandData();
 
         int key = 0;
@@ -61,9 +61,9 @@ public class ShareManage : Singleton<ShareManage>
                     SpriteRenderer spr = tobj.GetComponent<SpriteRenderer>();
                     Sprite spri = Singleton<GameManage>.Instance.LoadSpriteByPrefabs(sName);
                     spr.sprite = spri;
-                    if (!_hhList.Contains(i))
+                    if (!_ownedLandColumns.Contains(i))
                     {
-                        _hhList.Add(i);
+                        _ownedLandColumns.Add(i);
                     }
                 }
                 else
@@ -79,9 +79,9 @@ public class ShareManage : Singleton<ShareManage>
         }
 
         int pianyi = 400;
-        int lieshu = _hhList.Count;
+        int lieshu = _ownedLandColumns.Count;
         int totalPixel = pianyi + 150 * lieshu + pianyi;
-        int start1 = _hhList[0] * 150 - pianyi;
+        int start1 = _ownedLandColumns[0] * 150 - pianyi;
         float posit = start1 + totalPixel / 2 - 2048;
         transform.Find("StaticPanel/word").localPosition = new Vector3(posit/100, -10.2f, 0);
         transform.Find("StaticPanel/logo").localPosition = new Vector3(posit / 100, 4.52f, 0);
@@ -100,34 +100,34 @@ public class ShareManage : Singleton<ShareManage>
                 string name = obj.GetString("name", string.Empty);
                 int level = obj.GetInt("level", 0);
 
-                int cost1 = (int)GameBaseData.GetFruitBaseDataByName(name)["occLand"];
+                int occLand = (int)GameBaseData.GetFruitBaseDataByName(name)["occLand"];
                 List<LandFrame> lands = Singleton<LandData>.Instance.GetBelongLandsComplex(gid);
-                if (cost1 == 1)
+                if (occLand == 1)
                 {
                     int gid1 = lands[0].key;
-                    Transform _fobj = _LandList[gid1];
+                    Transform landObj = _LandList[gid1];
                     Transform tobj = GameObject.Instantiate(SpriteItem);
                     tobj.SetParent(transform.Find("FruitPanel"));
                     tobj.localScale = Vector3.one;
                     tobj.gameObject.SetActive(true);
 
-                    tobj.localPosition = _fobj.localPosition;
+                    tobj.localPosition = landObj.localPosition;
                     string sName1 = "Products/" + name + "_" + level.ToString();
                     SpriteRenderer spr = tobj.GetComponent<SpriteRenderer>();
                     Sprite spri = Singleton<GameManage>.Instance.LoadSpriteByPrefabs(sName1);
                     spr.sprite = spri;
                     ShareFrame sframe1 = tobj.GetComponent<ShareFrame>();
-                    sframe1.PosX = tobj.localPosition.y;
+                    sframe1.PosY = tobj.localPosition.y;
                     _ShareList.Add(sframe1);
                 }
-                else if (cost1 == 2)
+                else if (occLand == 2)
                 {
                     int gid1 = lands[0].key;
                     int gid2 = lands[1].key;
-                    Transform _fobj1 = _LandList[gid1];
-                    Transform _fobj2 = _LandList[gid2];
+                    Transform landObj1 = _LandList[gid1];
+                    Transform landObj2 = _LandList[gid2];
 
-                    Vector3 pos1 = new Vector3((_fobj1.position.x + _fobj2.position.x) / 2, (_fobj1.position.y + _fobj2.position.y) / 2, _fobj1.position.z);
+                    Vector3 pos1 = new Vector3((landObj1.position.x + landObj2.position.x) / 2, (landObj1.position.y + landObj2.position.y) / 2, landObj1.position.z);
                     Transform tobj = GameObject.Instantiate(SpriteItem);
                     tobj.SetParent(transform.Find("FruitPanel"));
                     tobj.localScale = Vector3.one;
@@ -139,7 +139,7 @@ public class ShareManage : Singleton<ShareManage>
                     Sprite spri = Singleton<GameManage>.Instance.LoadSpriteByPrefabs(sName1);
                     spr.sprite = spri;
                     ShareFrame sframe1 = tobj.GetComponent<ShareFrame>();
-                    sframe1.PosX = tobj.localPosition.y;
+                    sframe1.PosY = tobj.localPosition.y;
                     _ShareList.Add(sframe1);
                 }
             }
@@ -164,13 +164,13 @@ public class ShareManage : Singleton<ShareManage>
                 int gid2 = lands[1].key;
                 int gid3 = lands[2].key;
                 int gid4 = lands[3].key;
-                Transform _fobj1 = _LandList[gid1];
-                Transform _fobj2 = _LandList[gid2];
-                Transform _fobj3 = _LandList[gid3];
-                Transform _fobj4 = _LandList[gid4];
+                Transform landObj1 = _LandList[gid1];
+                Transform landObj2 = _LandList[gid2];
+                Transform landObj3 = _LandList[gid3];
+                Transform landObj4 = _LandList[gid4];
                                 
-                Vector3 pos1 = new Vector3((_fobj1.position.x + _fobj2.position.x) / 2, (_fobj1.position.y + _fobj2.position.y) / 2, _fobj1.position.z);
-                Vector3 pos2 = new Vector3((_fobj3.position.x + _fobj4.position.x) / 2, (_fobj3.position.y + _fobj4.position.y) / 2, _fobj3.position.z);
+                Vector3 pos1 = new Vector3((landObj1.position.x + landObj2.position.x) / 2, (landObj1.position.y + landObj2.position.y) / 2, landObj1.position.z);
+                Vector3 pos2 = new Vector3((landObj3.position.x + landObj4.position.x) / 2, (landObj3.position.y + landObj4.position.y) / 2, landObj3.position.z);
                 Vector3 pos = new Vector3((pos1.x + pos2.x) / 2, (pos1.y + pos2.y) / 2, pos1.z);
 
                 Transform tobj = GameObject.Instantiate(SpriteItem);
@@ -184,14 +184,14 @@ public class ShareManage : Singleton<ShareManage>
                 Sprite spri = Singleton<GameManage>.Instance.LoadSpriteByPrefabs(sName1);
                 spr.sprite = spri;
                 ShareFrame sframe1 = tobj.GetComponent<ShareFrame>();
-                sframe1.PosX = tobj.localPosition.y;
+                sframe1.PosY = tobj.localPosition.y;
                 _ShareList.Add(sframe1);
             }
         }
 
         _ShareList.Sort(delegate (ShareFrame x, ShareFrame y)
         {
-            return y.PosX.CompareTo(x.PosX);
+            return y.PosY.CompareTo(x.PosY);
         });
 
 
@@ -212,9 +212,9 @@ public class ShareManage : Singleton<ShareManage>
         
         RenderTexture currentActiveRT = RenderTexture.active;
 
-        int lieshu = _hhList.Count;
+        int lieshu = _ownedLandColumns.Count;
         int totalPixel = pianyi + 150 * lieshu + pianyi;
-        int start1 = _hhList[0] * 150 - pianyi;
+        int start1 = _ownedLandColumns[0] * 150 - pianyi;
         int width = ShareRander.width;
         int height = ShareRander.height;
         int end1 = Math.Min(start1 + totalPixel, width);

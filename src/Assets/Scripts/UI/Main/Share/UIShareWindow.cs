@@ -40,11 +40,11 @@ public class UIShareWindow: MUJIUIPage
 			float ratio = 0;
 			float height = _shareImg.transform.GetComponent<RectTransform>().sizeDelta.y;
 			float width = _shareImg.transform.GetComponent<RectTransform>().sizeDelta.x;
-			float ratio2 = _maxHeight / height;
-			if(width * ratio2 > _maxWidth){
+			float heightRatio = _maxHeight / height;
+			if(width * heightRatio > _maxWidth){
 				ratio = _maxWidth / width;
 			}else{
-				ratio = ratio2;
+				ratio = heightRatio;
 			}
 			_shareImg.transform.localScale = new Vector3(ratio, ratio, 1);
 			_bg.GetComponent<RectTransform>().sizeDelta = new Vector2(width * ratio + 50.0f, height * ratio + 200.0f);

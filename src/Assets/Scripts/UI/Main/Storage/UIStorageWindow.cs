@@ -56,9 +56,9 @@ public class UIStorageWindow: MUJIUIPage {
 		for (int  i = 0; i < number; i++)
 		{
 			Transform item = _uiList.CreateItem(i);
-			UIStorageItem itemSheilado = item.GetComponent<UIStorageItem>();
-			itemSheilado.SetItem(listKeys[i] ,Singleton<GameData>.Instance.UserStorageData[listKeys[i]]);
-			_itemList.Add( listKeys[i], itemSheilado);
+			UIStorageItem storageItem = item.GetComponent<UIStorageItem>();
+			storageItem.SetItem(listKeys[i] ,Singleton<GameData>.Instance.UserStorageData[listKeys[i]]);
+			_itemList.Add( listKeys[i], storageItem);
 		}
     }
 
@@ -74,9 +74,9 @@ public class UIStorageWindow: MUJIUIPage {
 			}else{
 
 				Transform item = _uiList.CreateItem(i);
-				UIStorageItem itemSheilado = item.GetComponent<UIStorageItem>();
-				itemSheilado.SetItem(listKeys[i] ,Singleton<GameData>.Instance.UserStorageData[listKeys[i]]);
-				_itemList.Add( listKeys[i], itemSheilado);
+				UIStorageItem storageItem = item.GetComponent<UIStorageItem>();
+				storageItem.SetItem(listKeys[i] ,Singleton<GameData>.Instance.UserStorageData[listKeys[i]]);
+				_itemList.Add( listKeys[i], storageItem);
 			}
 		}
     }
