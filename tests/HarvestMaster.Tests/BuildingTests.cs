@@ -6,7 +6,7 @@ public class BuildingTests
 {
     const string Items = "UIBuildingWindow/MainPanel/";
     const string Factory = "FruitView/FactoryOBJ(Clone)";
-    const string Flowers = "FruitView/OrnamentOBJ(Clone)";
+    const string Ornament = "FruitView/OrnamentOBJ(Clone)";
     const string Lands = "UIMainWindow/MainView/Viewport/Content/LandView/";
     const string Product = "UIProcessingFactoryWindow/bgFactory/ScrollView/Viewport/Content/FactoryItem0/UnlockPanel/";
 
@@ -133,7 +133,7 @@ public class BuildingTests
         // no four free lands together, but room for a one-land ornament
         Game.Run(Build("DecorateView/Viewport/Content/DecorateItem0"));
         Assert.Equal(150, Game.Data.UserCoin);
-        Assert.True(Game.Exists(Flowers));
+        Assert.True(Game.Exists(Ornament));
     }
 
     [Fact]
@@ -161,12 +161,12 @@ public class BuildingTests
         Game.StartAfterGuide();
         Game.Run("tap UIMainWindow/TestSaveBtn", "tap UIMainWindow/FactoryBtn", Build("DecorateView/Viewport/Content/DecorateItem0"));
         Assert.Equal(74, Game.Data.UserCoin);
-        Game.Run("tap " + Flowers);
+        Game.Run("tap " + Ornament);
         Assert.Equal("Flowers", Game.Text("UIOrnamentWindow/OrnamentDetail/OrnamentTitle"));
         Assert.Equal(GameBaseData.GetStringByKey("Flowers_O_D"), Game.Text("UIOrnamentWindow/OrnamentDetail/Bg/Des"));
         Game.Run("tap UIOrnamentWindow/DeleteBtn", "tap UISellingWindow/Bg/OKBtn");
         Assert.Equal(99, Game.Data.UserCoin);
-        Assert.False(Game.Exists(Flowers));
+        Assert.False(Game.Exists(Ornament));
         Assert.Empty(Game.Data.UserOrnamentOBJList);
     }
 
@@ -174,9 +174,9 @@ public class BuildingTests
     public void TestCoinBtnPlacesAFountain()
     {
         Game.StartAfterGuide();
-        Game.Run("tap UIMainWindow/TestCoinBtn", "tap " + Flowers);
+        Game.Run("tap UIMainWindow/TestCoinBtn", "tap " + Ornament);
         Assert.Equal("Fountain", Game.Text("UIOrnamentWindow/OrnamentDetail/OrnamentTitle"));
-        Assert.Equal(4, Singleton<LandData>.Instance.GetBelongLandsComplex(Game.Find(Flowers).GetComponent<OrnamentOBJ>()).Count);
+        Assert.Equal(4, Singleton<LandData>.Instance.GetBelongLandsComplex(Game.Find(Ornament).GetComponent<OrnamentOBJ>()).Count);
     }
 
     [Fact]
@@ -194,7 +194,7 @@ public class BuildingTests
         Assert.StartsWith("00:1", Game.Text(Factory + "/ProductingPanel/TimeTxt"));
         Game.Run("tap " + Factory);
         Assert.True(Game.Exists(Product + "ProductingPanel"));
-        Game.Run("tap UIProcessingFactoryWindow/CloseBtn", "tap " + Flowers);
+        Game.Run("tap UIProcessingFactoryWindow/CloseBtn", "tap " + Ornament);
         Assert.Equal("Flowers", Game.Text("UIOrnamentWindow/OrnamentDetail/OrnamentTitle"));
     }
 }
