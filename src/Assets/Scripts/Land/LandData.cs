@@ -6,7 +6,7 @@ public class LandData : Singleton<LandData>
     //地块的边长
     private const float LandSize = 188f;
     //地块的行数
-    private const int RowCount = 7;
+    public const int RowCount = 7;
 
     //所有地块
     private Dictionary<int, LandFrame> _landList = new Dictionary<int, LandFrame>();

@@ -76,17 +76,17 @@ public class LandFrame : MonoBehaviour, IPointerClickHandler
     //检查上下左右的地块是否可以购买
     public void CheckNerghborSelling()
     {
-        int row = key % 7;
+        int row = key % LandData.RowCount;
         if (row > 0)
         {
             setSelling(key - 1);
         }
-        if (row < 6)
+        if (row < LandData.RowCount - 1)
         {
             setSelling(key + 1);
         }
-        setSelling(key - 7);
-        setSelling(key + 7);
+        setSelling(key - LandData.RowCount);
+        setSelling(key + LandData.RowCount);
     }
 
     private void setSelling(int landKey)

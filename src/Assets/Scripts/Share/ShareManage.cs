@@ -44,7 +44,7 @@ public class ShareManage : Singleton<ShareManage>
         int key = 0;
         for (int i = 0; i < 27; i++)
         {
-            for (int j = 0; j < 7; j++)
+            for (int j = 0; j < LandData.RowCount; j++)
             {
                 Transform tobj = GameObject.Instantiate(SpriteItem);
                 tobj.SetParent(transform.Find("LandPanel"));

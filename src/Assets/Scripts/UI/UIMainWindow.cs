@@ -255,7 +255,7 @@ public class UIMainWindow : MUJIUIPage
         int key = 0;
         for (int i = 0; i < 27; i++)
         {
-            for (int j = 0; j < 7; j++)
+            for (int j = 0; j < LandData.RowCount; j++)
             {
                 Transform go = _uiLandList.CreateItem(key);
                 (go as RectTransform).anchoredPosition = new Vector2(94 + 188 * i, -94 -188 * j);
