@@ -20,7 +20,7 @@ public class GameBaseData
     public static JsonData LanguageBaseData;
     public static JsonData OrderNameBaseData;
 
-    public static void initBaseDate()
+    public static void initBaseData()
     {
         // 读取用户默认data
         string userDefaultStr = "{\"coin\":124,\"diamond\":10,\"grade\":1,\"exp\":0,\"doubleReward\":false,\"doubleBuild\":false,\"doubleRewardDeadline\":0,\"doubleBuildDeadline\":0,\"guideFront\":false}";

@@ -49,7 +49,7 @@ public class GameManage : Singleton<GameManage>
     void Start()
     {
         MUJIUIBind.Bind();
-        GameBaseData.initBaseDate();
+        GameBaseData.initBaseData();
         Singleton<GameData>.Instance.initData();
         Singleton<SoundManage>.Instance.UpdateBGMusicVolume(Singleton<GameData>.Instance.MusicVolume);
         Singleton<SoundManage>.Instance.UpdateSoundVolume(Singleton<GameData>.Instance.SoundVolume);
@@ -119,7 +119,7 @@ public class GameManage : Singleton<GameManage>
     }
 
     //加上独立的Canvas，使其显示在引导遮罩之上
-    public void AddCanves(Transform t, int order)
+    public void AddCanvas(Transform t, int order)
     {
         Canvas canvas = t.GetComponent<Canvas>();
         if (canvas == null)
@@ -134,7 +134,7 @@ public class GameManage : Singleton<GameManage>
         }
     }
 
-    public void RemoveCanves(Transform t)
+    public void RemoveCanvas(Transform t)
     {
         GraphicRaycaster raycaster = t.GetComponent<GraphicRaycaster>();
         if (raycaster != null)

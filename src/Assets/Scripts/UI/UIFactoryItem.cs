@@ -181,7 +181,7 @@ public class UIFactoryItem : MonoBehaviour
 
         if (dt <= 0)
         {
-            _curParent.SetAllItemsActive(true);
+            _curParent.RefreshAllItems(true);
             return;
         }
 
@@ -277,7 +277,7 @@ public class UIFactoryItem : MonoBehaviour
         ReProduct();
 
         //去除其他道具页面
-        _curParent.SetAllItemsActive(false);
+        _curParent.RefreshAllItems(false);
     }
 
     public void FastByDiamondTouch()

@@ -608,7 +608,7 @@ public class UIMainWindow : MUJIUIPage
         {
             MUJIUIPage.ClosePage<UIGuideNormalWindow>();
             GuideFront();
-            Singleton<GameManage>.Instance.RemoveCanves(_fruitMaker_wheat.transform);
+            Singleton<GameManage>.Instance.RemoveCanvas(_fruitMaker_wheat.transform);
             Singleton<GameSdkManage>.Instance.TDfinishGuide(step);
         }
         else if (step == 4)
@@ -625,11 +625,11 @@ public class UIMainWindow : MUJIUIPage
             for (int i = 0; i < complex.Count; i++)
             {
                 LandFrame frame = complex[keys[i]];
-                Singleton<GameManage>.Instance.RemoveCanves(frame.transform);
+                Singleton<GameManage>.Instance.RemoveCanvas(frame.transform);
                 frame.CurrentFrame.RemoveRaycast();
                 frame.CurrentFrame.ResumeToGuideTarget();
             }
-            Singleton<GameManage>.Instance.RemoveCanves(_fruitMaker_wheat.transform);
+            Singleton<GameManage>.Instance.RemoveCanvas(_fruitMaker_wheat.transform);
             GuideFront();
             Singleton<GameSdkManage>.Instance.TDfinishGuide(step);
         }
@@ -653,14 +653,14 @@ public class UIMainWindow : MUJIUIPage
             for (int i = 0; i < complex.Count; i++)
             {
                 LandFrame frame = complex[keys[i]];
-                Singleton<GameManage>.Instance.RemoveCanves(frame.transform);
+                Singleton<GameManage>.Instance.RemoveCanvas(frame.transform);
                 frame.CurrentFrame.ResumeToGuideTarget();
             }
             Transform tra = transform.Find("BasketBg/Basket");
-            Singleton<GameManage>.Instance.RemoveCanves(tra);
+            Singleton<GameManage>.Instance.RemoveCanvas(tra);
 
             Transform tra2 = transform.Find("WarehouseBtn");
-            Singleton<GameManage>.Instance.RemoveCanves(tra2);
+            Singleton<GameManage>.Instance.RemoveCanvas(tra2);
             tra2.GetComponent<Button>().enabled = true;
 
             GuideFront();
@@ -692,7 +692,7 @@ public class UIMainWindow : MUJIUIPage
             for (int i = 0; i < frames.Count; i++)
             {
                 LandFrame frame = frames[keys[i]];
-                Singleton<GameManage>.Instance.RemoveCanves(frame.transform);
+                Singleton<GameManage>.Instance.RemoveCanvas(frame.transform);
                 if (frame.CurrentFrame != null)
                 {
                     frame.CurrentFrame.RemoveRaycast();
@@ -758,7 +758,7 @@ public class UIMainWindow : MUJIUIPage
             _window.Play(0f);
             _window.SetCantSkip();
             _window.SetArrowPosition(_fruitMaker_wheat.transform.position + new Vector3(0, 2f, 0));
-            Singleton<GameManage>.Instance.AddCanves(_fruitMaker_wheat.transform, 2);
+            Singleton<GameManage>.Instance.AddCanvas(_fruitMaker_wheat.transform, 2);
             transform.Find("MainView").GetComponent<ScrollRect>().enabled = false;
         }
         else if (Singleton<GuideManage>.Instance.CurGuideStep == 4)
@@ -779,7 +779,7 @@ public class UIMainWindow : MUJIUIPage
             for (int i = 0; i < frames.Count; i++)
             {
                 LandFrame frame = frames[keys[i]];
-                Singleton<GameManage>.Instance.AddCanves(frame.transform, 2);
+                Singleton<GameManage>.Instance.AddCanvas(frame.transform, 2);
             }
         }
         else if (Singleton<GuideManage>.Instance.CurGuideStep == 5)
@@ -796,7 +796,7 @@ public class UIMainWindow : MUJIUIPage
             _window.Play(0f);
             _window.SetCantSkip();
             _window.SetArrowPosition(_fruitMaker_wheat.transform.position + new Vector3(0f, 2f, 0f));
-            Singleton<GameManage>.Instance.AddCanves(_fruitMaker_wheat.transform, 2);
+            Singleton<GameManage>.Instance.AddCanvas(_fruitMaker_wheat.transform, 2);
         }
         else if (Singleton<GuideManage>.Instance.CurGuideStep == 6)
         {
@@ -848,14 +848,14 @@ public class UIMainWindow : MUJIUIPage
             for (int i = 0; i < complex.Count; i++)
             {
                 LandFrame frame = complex[keys[i]];
-                Singleton<GameManage>.Instance.AddCanves(frame.transform, 2);
+                Singleton<GameManage>.Instance.AddCanvas(frame.transform, 2);
                 frame.CurrentFrame.ChangeToGuideTarget();
             }
             Transform tra = transform.Find("BasketBg/Basket");
-            Singleton<GameManage>.Instance.AddCanves(tra, 3);
+            Singleton<GameManage>.Instance.AddCanvas(tra, 3);
 
             Transform tra2 = transform.Find("WarehouseBtn");
-            Singleton<GameManage>.Instance.AddCanves(tra2, 2);
+            Singleton<GameManage>.Instance.AddCanvas(tra2, 2);
             tra2.GetComponent<Button>().enabled = false;
 
             _window.ShowHandDrag(tra.position, complex[100].transform.position, 0f);
@@ -908,7 +908,7 @@ public class UIMainWindow : MUJIUIPage
             for (int i = 0; i < frames.Count; i++)
             {
                 LandFrame frame = frames[keys[i]];
-                Singleton<GameManage>.Instance.AddCanves(frame.transform, 2);
+                Singleton<GameManage>.Instance.AddCanvas(frame.transform, 2);
                 frame.CurrentFrame.ChangeToGuideTarget();
                 frame.CurrentFrame.AddRaycast();
             }
@@ -938,7 +938,7 @@ public class UIMainWindow : MUJIUIPage
             _window.PlayDesTxt();
             _window.SetCantSkip();
             _window.SetArrowPosition(_firstOrder.transform.position + new Vector3(0f, 2.5f, 0f));
-            Singleton<GameManage>.Instance.AddCanves(_firstOrder.transform, 2);
+            Singleton<GameManage>.Instance.AddCanvas(_firstOrder.transform, 2);
         }
         else if (Singleton<GuideManage>.Instance.CurGuideStep == 14)
         {

@@ -86,7 +86,7 @@ public class UIProcessingFactoryWindow : MUJIUIPage
         }
     }
 
-    public void SetAllItemsActive(bool active)
+    public void RefreshAllItems(bool active)
     {
         for (int i = 0; i < _productItems.Count; i++)
         {
